@@ -131,7 +131,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				{
 					if(Ports[i].Diameter.IsUnknown)
 					{
-						if(calculationMode == CalculationMode.FlowMode || calculationMode == CalculationMode.SizingMode)
+						if(calculationMode == CalculationMode.UnknownMode || calculationMode == CalculationMode.SizingMode)
 						{
 							boolGeometry = false;
 							return boolGeometry;
@@ -179,7 +179,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		{
 			bool boolCheck = true;
 			double rDP = 0;
-			if(calculationMode == CalculationMode.FlowMode || calculationMode == CalculationMode.PressureDropMode)
+			if(calculationMode == CalculationMode.UnknownMode || calculationMode == CalculationMode.PressureDropMode)
 			{
 				boolCheck = CheckingForDPCalculation();
 			}

@@ -154,7 +154,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			bool isMassBalanced = true;
 
 			//mass balance
-			if (Ports[0].Type == PortType.Unspecified || Ports[1].Type == PortType.Unspecified || Ports[2].Type == PortType.Unspecified)
+			if (Ports[0].Type == PortType.Unknown || Ports[1].Type == PortType.Unknown || Ports[2].Type == PortType.Unknown)
 			{
 				isMassBalanced = this.MakeMassBalance();
 			}
@@ -375,7 +375,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			{
 				if (Ports[i].Diameter.IsUnknown)
 				{
-					if (this.calculationMode == CalculationMode.None || this.calculationMode == CalculationMode.SizingMode)
+					if (this.calculationMode == CalculationMode.UnknownMode || this.calculationMode == CalculationMode.SizingMode)
 					{
 						return false;
 					}

@@ -335,7 +335,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             try
             {
-                if (this.calculationMode == CalculationMode.ThermalMode || this.calculationMode == CalculationMode.PressureDropMode)
+                if (this.calculationMode == CalculationMode.UnknownMode || this.calculationMode == CalculationMode.PressureDropMode)
                 {
                     check = CheckingForDPCalculation();
                 }

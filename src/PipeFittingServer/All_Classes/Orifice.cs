@@ -97,7 +97,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             bool status = true;
             double DP = 0;           
-            if (calculationMode == BelneLia.Hydraulics.PipeFitting.CalculationMode.SpecMode || calculationMode == BelneLia.Hydraulics.PipeFitting.CalculationMode.PressureDropMode)
+            if (calculationMode == BelneLia.Hydraulics.PipeFittingServer.PipeFitting.CalculationMode.UnknownMode || calculationMode == BelneLia.Hydraulics.PipeFittingServer.PipeFitting.CalculationMode.PressureDropMode)
             {               
                 status = CheckingForDPCalculation();
             }
@@ -156,7 +156,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         DP = calculateDP(thisStream, massFlux);                                               
                     }
                 }               
-                if (calculationMode == BelneLia.Hydraulics.PipeFitting.CalculationMode.PressureDropMode)
+                if (calculationMode == BelneLia.Hydraulics.PipeFittingServer.PipeFitting.CalculationMode.PressureDropMode)
                 {
                     if (checkChoking && StepwiseFactor > 0)
                     {

@@ -3,7 +3,6 @@ using CraneMethodLib = BelneLia.Hydraulics.CraneMethodLib;
 using HTFSMethodLib = BelneLia.Hydraulics.HTFSMethodLib;
 using FluidFlow = BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Components.Utilities;
-using BelneLia.Hydraulics.Interface;
 using BelneLia.Hydraulics.PropertyUtilities;
 using Utilities = BelneLia.Hydraulics.Utilities;
 
@@ -279,7 +278,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		public override double CalculatePressureDrop()
 		{
 			bool doCalc = true;
-			if (this.calculationMode == CalculationMode.Design || this.calculationMode == CalculationMode.PressureDropMode)
+			if (this.calculationMode == CalculationMode.UnknownMode || this.calculationMode == CalculationMode.PressureDropMode)
 			{
 				doCalc = CheckingForDPCalculation();
 			}
@@ -562,7 +561,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				bool doCalc = true;
 				double DPt = 0.0;
 
-				if (this.calculationMode == CalculationMode.Design || this.calculationMode == CalculationMode.PressureDropMode)
+				if (this.calculationMode == CalculationMode.UnknownMode || this.calculationMode == CalculationMode.PressureDropMode)
 				{
 					doCalc = CheckingForDPCalculation();
 				}

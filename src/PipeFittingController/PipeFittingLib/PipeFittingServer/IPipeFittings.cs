@@ -46,6 +46,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		DirectDeltaPMethod = 23,
 		PressureRatioMethod = 24,
 		PolynomialCurveMethod = 25,
+		Crane_ISOMethod = 26,
 	}
 
     /// <summary>
@@ -65,7 +66,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         Unknown = 0,
         In = 1,
     }
-	public enum CalculatedResult : int
+	public enum CalculatedResultCode : int
 	{
 		calculatedSuccessfully	= 0,
 		prevCheckInhibitSimulation	= 1,

@@ -8,6 +8,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         PressureDrop = 2,
         MassFlowrate = 3,
         Dimension = 4,
-        DimensionFactor = 5
+        DimensionFactor = 5,
+        NoResult = 6
     }
 }

@@ -6,7 +6,7 @@ using BelneLia.Hydraulics.PropertyUtilities;
 using BelneLia.Hydraulics.PipeFittingServer;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
-using AHResources;
+using BelneLia.Hydraulics.AHResources;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {

@@ -7,7 +7,7 @@ using BelneLia.Hydraulics.PipeFittingServer;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
-using AHResources;
+using BelneLia.Hydraulics.AHResources;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {

@@ -358,7 +358,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             ICorrelationManager returnC = null;
             ILiquidHoldUpCorrelation lHold = null;
 
-            if (lMethod == MethodType.Hydraulic_TFPP)
+            if (lMethod == MethodType.HTFSMethod)
             {
                 lHold = new HTFSLiquidHoldUpCorrelation(stream, this.UpstreamPipeDiameter, 0, 0, HTFSLiquidHoldUpCorrelation.FittingType.SuddenContraction);
                 returnC = new ContractionHTFSFrictionCorrelation(stream, this.UpstreamPipeDiameter, this.DownstreamPipeDiameter, this.Angle, lHold);

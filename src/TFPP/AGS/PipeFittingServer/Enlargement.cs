@@ -283,7 +283,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             ICorrelationManager returnCorrelation = null;
             ILiquidHoldUpCorrelation liquidHold = null;
 
-            if (lMethod == MethodType.Hydraulic_TFPP)
+            if (lMethod == MethodType.HTFSMethod)
             {
                 liquidHold = new HTFSLiquidHoldUpCorrelation(stream, this.UpstreamPipeDiameter, 0, 0, HTFSLiquidHoldUpCorrelation.FittingType.SuddenEnlargement);
                 returnCorrelation = new EnlargementHTFSFrictionCorrelation(stream, this.UpstreamPipeDiameter, this.DownstreamPipeDiameter, this.Angle, liquidHold);

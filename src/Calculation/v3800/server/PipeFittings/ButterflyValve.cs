@@ -5,7 +5,7 @@ using BelneLia.Components.Utilities;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.CraneMethodLib;
-using AHResources = BelneLia.Hydraulics.AspenHydraulicsResources;
+using AHResources = BelneLia.Hydraulics.AHResources;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {

@@ -4,7 +4,7 @@ using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.HTFSMethodLib;
-using AHResources = BelneLia.Hydraulics.AspenHydraulicsResources;
+using AHResources = BelneLia.Hydraulics.AHResources;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {

@@ -3,7 +3,7 @@ using BelneLia.Hydraulics.PropertyUtilities;
 using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Components.Utilities;
-using AHResources = BelneLia.Hydraulics.AspenHydraulicsResources;
+using AHResources = BelneLia.Hydraulics.AHResources;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -140,7 +140,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             bool succeeded = true;
 
-            if (calculationMode == CalculationMode.DeterminationMode ||
+            if (calculationMode == CalculationMode.UnknownMode ||
                 calculationMode == CalculationMode.PressureDropMode)
             {
                 succeeded = CheckingForDPCalculation();

@@ -6,7 +6,7 @@ using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.CraneMethodLib;
 using System;
 using System.Runtime.InteropServices;
-using AHResources;
+using BelneLia.Hydraulics.AHResources;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -126,6 +126,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         public PipeFitting(params IPort[] refPorts)
         {
             InitialiseFitting(refPorts.GetLength(0));
+            Ports = new IPort[refPorts.GetLength(0)];
             for (int i = 0; i < refPorts.GetLength(0); i++)
             {
                 Ports[i] = refPorts[i];
@@ -725,7 +726,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             int Index = 0;
             try
             {
-                for (int i = 0; i <= NoOfPorts; i++)
+                for (int i = 0; i < NoOfPorts; i++)
                 {
                     if (Ports[i].Type == pt)
                     {

@@ -142,7 +142,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         public override double CalculatePressureDrop()
         {
             var ok = true;
-            if (calculationMode == CalculationMode.PressureDropMode || calculationMode == CalculationMode.UndefinedMode)
+            if (calculationMode == CalculationMode.PressureDropMode || calculationMode == CalculationMode.UnknownMode)
                 ok = CheckingForDPCalculation();
             if (ok)
             {

@@ -1,0 +1,209 @@
+namespace BelneLia.Hydraulics.FluidFlow
+{
+    using System;
+    using BelneLia.Hydraulics.PropertyUtilities;
+    using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
+    public delegate double CalculateMomentumEnergyDelegate(IFlowStream stream, double massFlux);
+    /// <summary>
+    /// Where the solver evaluates the stream state for the gradient: at the inlet, at the outlet,
+    /// averaged over both ends, or iterated until the ends agree. The other names map to one of these.
+    /// </summary>
+    public enum GradientEstimateMethod
+    {
+        Inlet = 0,
+        Outlet = 1,
+        Average = 2,
+        Iterated = 3,
+        Upstream = Inlet,
+        Fast = Inlet,
+        Downstream = Outlet,
+        StandardEstimate = Average,
+        TwoStep = Average,
+        HomogeneousDensity = Average,
+        HTFSGasFraction = Average,
+        Liquid = Average,
+        Enumerated = Average,
+        Count_Based = Average,
+        StartEndIteration = Iterated,
+        InitialPressureMethod = Iterated
+    }
+    public static class PipeFlowFunctions
+    {
+        public static void getChokingCondition(IPhysicalPropertyPackage ppp, IFlowStream downstream, IFlowStream upstream, double diameter, double minimumDiameter, int methodType, double accuracy, double stepwiseFactor) { throw new NotImplementedException("issue C"); }
+        public static void getChokingUpstreamCondition(IPhysicalPropertyPackage ppp, IFlowStream downstream, IFlowStream upstream, double diameter, double minimumDiameter, int methodType, double accuracy) { throw new NotImplementedException("issue C"); }
+        public static bool isExcessSpeedOfSound(IPhysicalPropertyPackage ppp, IFlowStream stream, double area) { throw new NotImplementedException("issue C"); }
+    }
+    public class PipeFlowPressureSolver
+    {
+        public double AccelerationPressureDrop;
+        public double FrictionPressureDrop;
+        public double GravityPressureDrop;
+        public double Accuracy { get; set; }
+        public bool CalculateEnthalpyChange { get; set; }
+        public bool CalculateUnknownStream(IFlowStream unknownStream, IFlowStream knownStream, double length, double stepwiseFactor, double flowDirectionFactor) { throw new NotImplementedException("issue C"); }
+        public ICorrelationManager Correlation { get; set; }
+        public double ExternalTemperature { get; set; }
+        public GradientEstimateMethod GradientEstimate { get; set; }
+        public double HeatFlux { get; set; }
+        public bool IgnoreDeccelerationPressureDrop { get; set; }
+        public AccelerationPressureMethodEnum IncludeAccelerationPressureDrop { get; set; }
+        public bool IncludeMomentumEnergy { get; set; }
+        public MessageLogger Log { get; set; }
+        public CalculateMomentumEnergyDelegate MomentumEnergyDelegate { get; set; }
+        public IPhysicalPropertyPackage PhysicalPropertyPackage { get; set; }
+        public double RatedFlowRatio { get; set; }
+        public void SetGeometricalParameters(double inletDiameter, double outletDiameter, double angle) { throw new NotImplementedException("issue C"); }
+        public StaticHeadContributionEnum StaticHeadMethod { get; set; }
+    }
+    public class PipeFlowPressureSolverLengthMethod : PipeFlowPressureSolver { }
+    public class PipeFlowPressureSolverPressureMethod : PipeFlowPressureSolver { }
+    public class PipeFlowPressureSolverAveragePropertiesMethod : PipeFlowPressureSolver
+    {
+        public bool DoInnerLoop { get; set; }
+    }
+    public class CompressibleHTFSPressureSolver      // never assigned to PipeFlowPressureSolver; relation unknown
+    {
+        public double AccelerationPressureDrop;
+        public double FrictionPressureDrop;
+        public double GravityPressureDrop;
+        public double Accuracy { get; set; }
+        public bool CalculateUnknownStream(IFlowStream unknownStream, IFlowStream knownStream, double length, double stepwiseFactor, double flowDirectionFactor) { throw new NotImplementedException("issue C"); }
+        public double HeatFlux { get; set; }
+        public CalculateMomentumEnergyDelegate MomentumEnergyDelegate { get; set; }
+        public IPhysicalPropertyPackage PhysicalPropertyPackage { get; set; }
+        public double RatedFlowRatio { get; set; }
+        public void SetGeometricalParameters(double inletDiameter, double outletDiameter, double angle) { throw new NotImplementedException("issue C"); }
+        public bool UseIdealGasApproximation { get; set; }
+        public bool UseVenaContracta { get; set; }
+    }
+    public class GasPressureSolver
+    {
+        public double Accuracy { get; set; }
+        public bool CalculateUnknownStream(IFlowStream unknownStream, IFlowStream knownStream, double length, double stepwiseFactor, double flowDirectionFactor) { throw new NotImplementedException("issue C"); }
+        public double EquivalentPipeLength;
+        public double FittingCoeffA { get; set; }
+        public double FittingCoeffB { get; set; }
+        public double FittingRoughness { get; set; }
+        public FrictionFactorMethodEnum FrictionFactorMethod { get; set; }
+        public bool IncludeMomentumEnergy { get; set; }
+        public IPhysicalPropertyPackage PhysicalPropertyPackage { get; set; }
+        public double PipeLengthMultiplier { get; set; }
+        public double PipeRoughness { get; set; }
+        public double RatedFlowRatio { get; set; }
+        public void SetGeometricalParameters(double inletDiameter, double outletDiameter, double angle) { throw new NotImplementedException("issue C"); }
+        public double UsedFrictionFactor;
+        public double UsedReynoldsNumber;
+    }
+    public class IsothermalGasPressureSolver : GasPressureSolver { }
+    public class AdiabaticGasPressureSolver : GasPressureSolver { }
+    public class PipeCorrelationManager : ICorrelationManager
+    {
+        public PipeCorrelationManager(IPressureGradientCorrelation pressureGradient, ILiquidHoldUpCorrelation liquidHoldUp, IFlowRegimeCorrelation flowRegime, IFlowStream stream, double diameter, double length, double angle, double roughness) { throw new NotImplementedException("issue C"); }
+        public FrictionFactorMethodEnum FrictionFactorMethod { get; set; }
+        public double FittingCoeffA { get; set; }
+        public double FittingCoeffB { get; set; }
+        public double FittingRoughness { get; set; }
+        public double PipeLengthMultiplier { get; set; }
+        public bool UseAGAHead { get; set; }
+        public FlowRegimeEnum EstimateFlowPattern() { throw new NotImplementedException("issue C"); }
+        public FlowRegimeEnum EstimateWaterFlowPattern() { throw new NotImplementedException("issue C"); }
+        public double CalculateLiquidHoldUp() { throw new NotImplementedException("issue C"); }
+        public double CalculateWaterHoldUp() { throw new NotImplementedException("issue C"); }
+        public double EquivalentPipeLength;
+        public double UsedFrictionFactor;
+        public double UsedReynoldsNumber;
+    }
+    public class PressureDropCurveCalculation : ICorrelationManager
+    {
+        public PressureDropCurveCalculation(IFlowStream stream, IPressureDropCurveCollection curves) { throw new NotImplementedException("issue C"); }
+        public enum DensityMethod { VelocityHead }
+        public DensityMethod DensityCorrectionMethod { get; set; }
+        public bool PressureCorrection { get; set; }
+        public double ReferencePressure { get; set; }
+    }
+    public class UserFrictionFactorCorrelation : ICorrelationManager
+    {
+        public UserFrictionFactorCorrelation(IFlowStream stream, double frictionFactor, double inletDiameter, double outletDiameter) { throw new NotImplementedException("issue C"); }
+    }
+    public class HomogeneousLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation
+    {
+        public HomogeneousLiquidHoldUpCorrelation() { throw new NotImplementedException("issue C"); }
+        public HomogeneousLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4) { throw new NotImplementedException("issue C"); }
+    }
+    public class HTFSLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation
+    {
+        public enum FittingType { ButterflyValve, CircularBend, HydraulicDiameterGE2PipeDiameter, SuddenContraction, SuddenEnlargement, Valve }
+        public HTFSLiquidHoldUpCorrelation() { throw new NotImplementedException("issue C"); }
+        public HTFSLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4) { throw new NotImplementedException("issue C"); }
+        public HTFSLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4, FittingType fittingType) { throw new NotImplementedException("issue C"); }
+    }
+    public class CraneFittingLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation
+    {
+        public CraneFittingLiquidHoldUpCorrelation(IFlowStream stream, double diameter, string fittingName) { throw new NotImplementedException("issue C"); }
+    }
+    public class TulsaUnifiedCorrelation : IPressureGradientCorrelation, ILiquidHoldUpCorrelation, IFlowRegimeCorrelation
+    {
+        public bool TwoPhaseVersion { get; set; }
+    }
+    public class AGFFlowRegimeCorrelation : IFlowRegimeCorrelation { }
+    public class AGFLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
+    public class AGFPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class BeggsBrillFlowRegimeCorrelation : IFlowRegimeCorrelation { }
+    public class BeggsBrillLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
+    public class BeggsBrillPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class CranePressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class DuklerLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
+    public class DuklerPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class DunsAndRosFlowRegimeCorrelation : IFlowRegimeCorrelation { }
+    public class DunsAndRosLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
+    public class DunsAndRosPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class GAMPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class HagedornBrownLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
+    public class HagedornBrownPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class HTFSPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class LockhartMartinelliPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class MandhaneFlowRegimeCorrelation : IFlowRegimeCorrelation { }
+    public class ORKFlowRegimeCorrelation : IFlowRegimeCorrelation { }
+    public class ORKLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
+    public class ORKPressureGradientCorrelation : IPressureGradientCorrelation { }
+    public class BallValveCraneFrictionCorrelation : ICorrelationManager
+    { public BallValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openAngle, double blindAngle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class BallValveHTFSFrictionCorrelation : ICorrelationManager
+    { public BallValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openAngle, double blindAngle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class ButterflyValveCraneFrictionCorrelation : ICorrelationManager
+    { public ButterflyValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class ButterflyValveHTFSFrictionCorrelation : ICorrelationManager
+    { public ButterflyValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class CircularBendCraneFrictionCorrelation : ICorrelationManager
+    { public CircularBendCraneFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, double roughness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class CircularBendHTFSFrictionCorrelation : ICorrelationManager
+    { public CircularBendHTFSFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, double roughness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class ContractionCraneFrictionCorrelation : ICorrelationManager
+    { public ContractionCraneFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class ContractionHTFSFrictionCorrelation : ICorrelationManager
+    { public ContractionHTFSFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class EnlargementCraneFrictionCorrelation : ICorrelationManager
+    { public EnlargementCraneFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class EnlargementHTFSFrictionCorrelation : ICorrelationManager
+    { public EnlargementHTFSFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class GateValveCraneFrictionCorrelation : ICorrelationManager
+    { public GateValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class GateValveHTFSFrictionCorrelation : ICorrelationManager
+    { public GateValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class GlobeValveCraneFrictionCorrelation : ICorrelationManager
+    { public GlobeValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class GlobeValveHTFSFrictionCorrelation : ICorrelationManager
+    { public GlobeValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class MitreBendCraneFrictionCorrelation : ICorrelationManager
+    { public MitreBendCraneFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, int numberOfCuts, int numberOfGuideVanes, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class MitreBendHTFSFrictionCorrelation : ICorrelationManager
+    { public MitreBendHTFSFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, int numberOfCuts, int numberOfGuideVanes, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class OrificeCraneFrictionCorrelation : ICorrelationManager
+    { public OrificeCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public class OrificeHTFSFrictionCorrelation : ICorrelationManager
+    { public OrificeHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    public static class MathLib
+    {
+        public static void FindRoot(ref int status, ref double x, ref double fx, ref double xHigh, ref double fxHigh, double tolerance, ref double xNext, double fxNext, ref int method, int maxIterations) { throw new NotImplementedException("issue C"); }
+    }
+}

@@ -1,0 +1,61 @@
+namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
+{
+    /// <summary>
+    /// How the friction factor of a pipe is found.
+    /// </summary>
+    public enum FrictionFactorMethodEnum
+    {
+        /// <summary>Laminar 64/Re below transition, Colebrook-White above.</summary>
+        Automatic = 0
+    }
+
+    /// <summary>
+    /// Whether the static head enters the pressure change.
+    /// </summary>
+    public enum StaticHeadContributionEnum
+    {
+        Include = 0,
+        Ignore = 1
+    }
+
+    /// <summary>
+    /// How the acceleration pressure change is treated.
+    /// </summary>
+    public enum AccelerationPressureMethodEnum
+    {
+        /// <summary>No acceleration term.</summary>
+        Ignore = 0,
+        /// <summary>The acceleration term, iterated with the outlet state.</summary>
+        IncludeDP = 1,
+        /// <summary>The acceleration term from the first outlet estimate, not iterated.</summary>
+        IncludeButDoNotIterate = 2,
+        /// <summary>The acceleration term at constant pressure (density change from the enthalpy change only).</summary>
+        UseConstPressureMethod = 3
+    }
+
+    /// <summary>
+    /// The flow regimes the pipe correlations report.
+    /// </summary>
+    public enum FlowRegimeEnum
+    {
+        UndefinedFlow = 0
+    }
+}
+
+namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
+{
+    /// <summary>The correlation a pressure solver calls.</summary>
+    public interface ICorrelationManager { }
+    /// <summary>A liquid hold-up correlation.</summary>
+    public interface ILiquidHoldUpCorrelation { }
+    /// <summary>A pressure-gradient correlation.</summary>
+    public interface IPressureGradientCorrelation { }
+    /// <summary>A flow-regime correlation.</summary>
+    public interface IFlowRegimeCorrelation { }
+    /// <summary>A correlation that gives the equivalent length of a fitting.</summary>
+    public interface IEquivalentLengthCorrelation
+    {
+        /// <summary>The equivalent pipe length, m.</summary>
+        double CalculateEquivalentLength();
+    }
+}

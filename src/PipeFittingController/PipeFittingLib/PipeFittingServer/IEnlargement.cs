@@ -1,0 +1,10 @@
+namespace BelneLia.Hydraulics.PipeFittingServer
+{
+    /// <summary>
+    /// Enlargement interface.
+    /// </summary>
+    [System.Runtime.InteropServices.ComVisible(false)]
+    public interface IEnlargement : ISwage, IPipeFittings
+    {
+    }
+}
