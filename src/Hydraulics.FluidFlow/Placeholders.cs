@@ -27,12 +27,6 @@ namespace BelneLia.Hydraulics.FluidFlow
         StartEndIteration = Iterated,
         InitialPressureMethod = Iterated
     }
-    public static class PipeFlowFunctions
-    {
-        public static void getChokingCondition(IPhysicalPropertyPackage ppp, IFlowStream downstream, IFlowStream upstream, double diameter, double minimumDiameter, int methodType, double accuracy, double stepwiseFactor) { throw new NotImplementedException("issue C"); }
-        public static void getChokingUpstreamCondition(IPhysicalPropertyPackage ppp, IFlowStream downstream, IFlowStream upstream, double diameter, double minimumDiameter, int methodType, double accuracy) { throw new NotImplementedException("issue C"); }
-        public static bool isExcessSpeedOfSound(IPhysicalPropertyPackage ppp, IFlowStream stream, double area) { throw new NotImplementedException("issue C"); }
-    }
     public class PipeFlowPressureSolver
     {
         public double AccelerationPressureDrop;
@@ -202,8 +196,4 @@ namespace BelneLia.Hydraulics.FluidFlow
     { public OrificeCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
     public class OrificeHTFSFrictionCorrelation : ICorrelationManager
     { public OrificeHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
-    public static class MathLib
-    {
-        public static void FindRoot(ref int status, ref double x, ref double fx, ref double xHigh, ref double fxHigh, double tolerance, ref double xNext, double fxNext, ref int method, int maxIterations) { throw new NotImplementedException("issue C"); }
-    }
 }

@@ -72,6 +72,10 @@ namespace BelneLia.Hydraulics.PropertyUtilities
         IRealValue Cp { get; }
         /// <summary>Heat capacity at constant volume, J/(kg K).</summary>
         IRealValue Cv { get; }
+        /// <summary>Surface tension against the gas, N/m.</summary>
+        IRealValue SurfaceTension { get; }
+        /// <summary>Speed of sound, m/s.</summary>
+        IRealValue SpeedOfSound { get; }
         /// <summary>Number of compounds in the phase.</summary>
         int NumberOfCompounds { get; }
         /// <summary>The type of the phase.</summary>

@@ -44,6 +44,18 @@ namespace ThermoStandIn
         internal double SpecificGasConstant => R / MolarMassOf();
         internal double MolarMassOf() => Share / Components.Select((c, i) => Fractions[i] / c.MolarMass).Sum();
 
+        /// <summary>A state specification by name: P, T, H or S.</summary>
+        internal IRealValue Spec(string name)
+        {
+            switch (name)
+            {
+                case "P": return Pressure;
+                case "T": return Temperature;
+                case "H": return Enthalpy;
+                default: return Entropy;
+            }
+        }
+
         /// <summary>Computes the phase's properties at P and T.</summary>
         internal void Update(double p, double t)
         {

@@ -61,14 +61,18 @@ namespace ThermoStandIn
                 copy.SetState(whole.Pressure.Value, whole.Temperature.Value);
             else
                 foreach (var v in new[] { "P", "T", "H", "S" })
-                    copy.Spec(v).AssignFrom(Spec(v));
+                    copy.Spec(v).AssignFrom(whole.Spec(v));
             return copy;
         }
 
         public void CopyStreamComposition(IFlowStream source)
         {
             Stream s = (Stream)source;
+            Phase old = whole;
             SetComposition(s.components, s.fractions);
+            foreach (var v in new[] { "P", "T", "H", "S" })
+                Spec(v).AssignFrom(old.Spec(v));
+            if (!old.Density.IsUnknown) SetState(whole.Pressure.Value, whole.Temperature.Value);
         }
 
         /// <summary>Sets P (Pa) and T (K) and computes every property from the model.</summary>
@@ -89,7 +93,9 @@ namespace ThermoStandIn
             Phase gas = phases.FirstOrDefault(ph => ph.IsGas);
             whole.MolarVapourFraction.Value = gas == null ? 0.0 : gas.Share * whole.MolecularWeight.Value / gas.MolecularWeight.Value;
             whole.SurfaceTension.Value = liquid == null ? 0.0 : liquid.SurfaceTension.Value;
-            whole.SpeedOfSound.Value = gas == null ? double.PositiveInfinity : gas.SpeedOfSound.Value;
+            // homogeneous frozen mixture, the liquid incompressible: c^2 = v^2 gamma P / (x v_gas)
+            whole.SpeedOfSound.Value = gas == null ? double.PositiveInfinity
+                : Math.Sqrt(gas.Cp.Value / gas.Cv.Value * p / (gas.Share / gas.Density.Value)) / whole.Density.Value;
             foreach (Phase ph in phases) ph.MolarVapourFraction.AssignFrom(whole.MolarVapourFraction);
         }
 
@@ -100,16 +106,7 @@ namespace ThermoStandIn
         /// <summary>Gas constant per kg of stream, J/(kg K): the pressure term of the entropy.</summary>
         internal double GasConstant => phases.Where(ph => ph.IsGas).Sum(ph => ph.Share * ph.SpecificGasConstant);
 
-        private IRealValue Spec(string name)
-        {
-            switch (name)
-            {
-                case "P": return whole.Pressure;
-                case "T": return whole.Temperature;
-                case "H": return whole.Enthalpy;
-                default: return whole.Entropy;
-            }
-        }
+        private IRealValue Spec(string name) => whole.Spec(name);
 
         private void SetComposition(Component[] comps, double[] massFractions)
         {

@@ -158,6 +158,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 DPa = CalculateDPa(stream, MassFlux, DP);
                 DPf = DP * StepwiseFactor * FlowDirectionFactor - DPa;
+                DP = DPf + DPa;
             }
             return DP;
         }

@@ -1066,7 +1066,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         {
                             if (!knownState[i])
                             {
-                                SetPortStateByEnergy(i, -sumEnergy);
+                                SetPortStateByEnergy(i, -sumEnergy * (int)Ports[i].Type);
                                 break;
                             }
                         }
