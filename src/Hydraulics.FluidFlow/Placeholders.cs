@@ -3,7 +3,6 @@ namespace BelneLia.Hydraulics.FluidFlow
     using System;
     using BelneLia.Hydraulics.PropertyUtilities;
     using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
-    public delegate double CalculateMomentumEnergyDelegate(IFlowStream stream, double massFlux);
     /// <summary>
     /// Where the solver evaluates the stream state for the gradient: at the inlet, at the outlet,
     /// averaged over both ends, or iterated until the ends agree. The other names map to one of these.
@@ -27,113 +26,40 @@ namespace BelneLia.Hydraulics.FluidFlow
         StartEndIteration = Iterated,
         InitialPressureMethod = Iterated
     }
-    public class PipeFlowPressureSolver
-    {
-        public double AccelerationPressureDrop;
-        public double FrictionPressureDrop;
-        public double GravityPressureDrop;
-        public double Accuracy { get; set; }
-        public bool CalculateEnthalpyChange { get; set; }
-        public bool CalculateUnknownStream(IFlowStream unknownStream, IFlowStream knownStream, double length, double stepwiseFactor, double flowDirectionFactor) { throw new NotImplementedException("issue C"); }
-        public ICorrelationManager Correlation { get; set; }
-        public double ExternalTemperature { get; set; }
-        public GradientEstimateMethod GradientEstimate { get; set; }
-        public double HeatFlux { get; set; }
-        public bool IgnoreDeccelerationPressureDrop { get; set; }
-        public AccelerationPressureMethodEnum IncludeAccelerationPressureDrop { get; set; }
-        public bool IncludeMomentumEnergy { get; set; }
-        public MessageLogger Log { get; set; }
-        public CalculateMomentumEnergyDelegate MomentumEnergyDelegate { get; set; }
-        public IPhysicalPropertyPackage PhysicalPropertyPackage { get; set; }
-        public double RatedFlowRatio { get; set; }
-        public void SetGeometricalParameters(double inletDiameter, double outletDiameter, double angle) { throw new NotImplementedException("issue C"); }
-        public StaticHeadContributionEnum StaticHeadMethod { get; set; }
-    }
-    public class PipeFlowPressureSolverLengthMethod : PipeFlowPressureSolver { }
-    public class PipeFlowPressureSolverPressureMethod : PipeFlowPressureSolver { }
-    public class PipeFlowPressureSolverAveragePropertiesMethod : PipeFlowPressureSolver
-    {
-        public bool DoInnerLoop { get; set; }
-    }
-    public class CompressibleHTFSPressureSolver      // never assigned to PipeFlowPressureSolver; relation unknown
-    {
-        public double AccelerationPressureDrop;
-        public double FrictionPressureDrop;
-        public double GravityPressureDrop;
-        public double Accuracy { get; set; }
-        public bool CalculateUnknownStream(IFlowStream unknownStream, IFlowStream knownStream, double length, double stepwiseFactor, double flowDirectionFactor) { throw new NotImplementedException("issue C"); }
-        public double HeatFlux { get; set; }
-        public CalculateMomentumEnergyDelegate MomentumEnergyDelegate { get; set; }
-        public IPhysicalPropertyPackage PhysicalPropertyPackage { get; set; }
-        public double RatedFlowRatio { get; set; }
-        public void SetGeometricalParameters(double inletDiameter, double outletDiameter, double angle) { throw new NotImplementedException("issue C"); }
-        public bool UseIdealGasApproximation { get; set; }
-        public bool UseVenaContracta { get; set; }
-    }
-    public class GasPressureSolver
-    {
-        public double Accuracy { get; set; }
-        public bool CalculateUnknownStream(IFlowStream unknownStream, IFlowStream knownStream, double length, double stepwiseFactor, double flowDirectionFactor) { throw new NotImplementedException("issue C"); }
-        public double EquivalentPipeLength;
-        public double FittingCoeffA { get; set; }
-        public double FittingCoeffB { get; set; }
-        public double FittingRoughness { get; set; }
-        public FrictionFactorMethodEnum FrictionFactorMethod { get; set; }
-        public bool IncludeMomentumEnergy { get; set; }
-        public IPhysicalPropertyPackage PhysicalPropertyPackage { get; set; }
-        public double PipeLengthMultiplier { get; set; }
-        public double PipeRoughness { get; set; }
-        public double RatedFlowRatio { get; set; }
-        public void SetGeometricalParameters(double inletDiameter, double outletDiameter, double angle) { throw new NotImplementedException("issue C"); }
-        public double UsedFrictionFactor;
-        public double UsedReynoldsNumber;
-    }
-    public class IsothermalGasPressureSolver : GasPressureSolver { }
-    public class AdiabaticGasPressureSolver : GasPressureSolver { }
     public class PipeCorrelationManager : ICorrelationManager
     {
-        public PipeCorrelationManager(IPressureGradientCorrelation pressureGradient, ILiquidHoldUpCorrelation liquidHoldUp, IFlowRegimeCorrelation flowRegime, IFlowStream stream, double diameter, double length, double angle, double roughness) { throw new NotImplementedException("issue C"); }
+        public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue E"); }
+        public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue E"); }
+        public PipeCorrelationManager(IPressureGradientCorrelation pressureGradient, ILiquidHoldUpCorrelation liquidHoldUp, IFlowRegimeCorrelation flowRegime, IFlowStream stream, double diameter, double length, double angle, double roughness) { throw new NotImplementedException("issue D"); }
         public FrictionFactorMethodEnum FrictionFactorMethod { get; set; }
         public double FittingCoeffA { get; set; }
         public double FittingCoeffB { get; set; }
         public double FittingRoughness { get; set; }
         public double PipeLengthMultiplier { get; set; }
         public bool UseAGAHead { get; set; }
-        public FlowRegimeEnum EstimateFlowPattern() { throw new NotImplementedException("issue C"); }
-        public FlowRegimeEnum EstimateWaterFlowPattern() { throw new NotImplementedException("issue C"); }
-        public double CalculateLiquidHoldUp() { throw new NotImplementedException("issue C"); }
-        public double CalculateWaterHoldUp() { throw new NotImplementedException("issue C"); }
+        public FlowRegimeEnum EstimateFlowPattern() { throw new NotImplementedException("issue D"); }
+        public FlowRegimeEnum EstimateWaterFlowPattern() { throw new NotImplementedException("issue D"); }
+        public double CalculateLiquidHoldUp() { throw new NotImplementedException("issue D"); }
+        public double CalculateWaterHoldUp() { throw new NotImplementedException("issue D"); }
         public double EquivalentPipeLength;
         public double UsedFrictionFactor;
         public double UsedReynoldsNumber;
     }
-    public class PressureDropCurveCalculation : ICorrelationManager
-    {
-        public PressureDropCurveCalculation(IFlowStream stream, IPressureDropCurveCollection curves) { throw new NotImplementedException("issue C"); }
-        public enum DensityMethod { VelocityHead }
-        public DensityMethod DensityCorrectionMethod { get; set; }
-        public bool PressureCorrection { get; set; }
-        public double ReferencePressure { get; set; }
-    }
-    public class UserFrictionFactorCorrelation : ICorrelationManager
-    {
-        public UserFrictionFactorCorrelation(IFlowStream stream, double frictionFactor, double inletDiameter, double outletDiameter) { throw new NotImplementedException("issue C"); }
-    }
     public class HomogeneousLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation
     {
-        public HomogeneousLiquidHoldUpCorrelation() { throw new NotImplementedException("issue C"); }
-        public HomogeneousLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4) { throw new NotImplementedException("issue C"); }
+        public HomogeneousLiquidHoldUpCorrelation() { throw new NotImplementedException("issue D"); }
+        public HomogeneousLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4) { throw new NotImplementedException("issue D"); }
     }
     public class HTFSLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation
     {
         public enum FittingType { ButterflyValve, CircularBend, HydraulicDiameterGE2PipeDiameter, SuddenContraction, SuddenEnlargement, Valve }
-        public HTFSLiquidHoldUpCorrelation() { throw new NotImplementedException("issue C"); }
-        public HTFSLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4) { throw new NotImplementedException("issue C"); }
-        public HTFSLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4, FittingType fittingType) { throw new NotImplementedException("issue C"); }
+        public HTFSLiquidHoldUpCorrelation() { throw new NotImplementedException("issue D"); }
+        public HTFSLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4) { throw new NotImplementedException("issue D"); }
+        public HTFSLiquidHoldUpCorrelation(IFlowStream stream, double diameter, double a3, double a4, FittingType fittingType) { throw new NotImplementedException("issue D"); }
     }
     public class CraneFittingLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation
     {
-        public CraneFittingLiquidHoldUpCorrelation(IFlowStream stream, double diameter, string fittingName) { throw new NotImplementedException("issue C"); }
+        public CraneFittingLiquidHoldUpCorrelation(IFlowStream stream, double diameter, string fittingName) { throw new NotImplementedException("issue D"); }
     }
     public class TulsaUnifiedCorrelation : IPressureGradientCorrelation, ILiquidHoldUpCorrelation, IFlowRegimeCorrelation
     {
@@ -161,39 +87,75 @@ namespace BelneLia.Hydraulics.FluidFlow
     public class ORKLiquidHoldUpCorrelation : ILiquidHoldUpCorrelation { }
     public class ORKPressureGradientCorrelation : IPressureGradientCorrelation { }
     public class BallValveCraneFrictionCorrelation : ICorrelationManager
-    { public BallValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openAngle, double blindAngle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public BallValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openAngle, double blindAngle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class BallValveHTFSFrictionCorrelation : ICorrelationManager
-    { public BallValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openAngle, double blindAngle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public BallValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openAngle, double blindAngle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class ButterflyValveCraneFrictionCorrelation : ICorrelationManager
-    { public ButterflyValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public ButterflyValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class ButterflyValveHTFSFrictionCorrelation : ICorrelationManager
-    { public ButterflyValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public ButterflyValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class CircularBendCraneFrictionCorrelation : ICorrelationManager
-    { public CircularBendCraneFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, double roughness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public CircularBendCraneFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, double roughness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class CircularBendHTFSFrictionCorrelation : ICorrelationManager
-    { public CircularBendHTFSFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, double roughness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public CircularBendHTFSFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, double roughness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class ContractionCraneFrictionCorrelation : ICorrelationManager
-    { public ContractionCraneFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public ContractionCraneFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class ContractionHTFSFrictionCorrelation : ICorrelationManager
-    { public ContractionHTFSFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public ContractionHTFSFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class EnlargementCraneFrictionCorrelation : ICorrelationManager
-    { public EnlargementCraneFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public EnlargementCraneFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class EnlargementHTFSFrictionCorrelation : ICorrelationManager
-    { public EnlargementHTFSFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public EnlargementHTFSFrictionCorrelation(IFlowStream stream, double upstreamDiameter, double downstreamDiameter, double angle, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class GateValveCraneFrictionCorrelation : ICorrelationManager
-    { public GateValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public GateValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class GateValveHTFSFrictionCorrelation : ICorrelationManager
-    { public GateValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public GateValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class GlobeValveCraneFrictionCorrelation : ICorrelationManager
-    { public GlobeValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public GlobeValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class GlobeValveHTFSFrictionCorrelation : ICorrelationManager
-    { public GlobeValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public GlobeValveHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double inletAngle, double openness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class MitreBendCraneFrictionCorrelation : ICorrelationManager
-    { public MitreBendCraneFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, int numberOfCuts, int numberOfGuideVanes, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public MitreBendCraneFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, int numberOfCuts, int numberOfGuideVanes, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class MitreBendHTFSFrictionCorrelation : ICorrelationManager
-    { public MitreBendHTFSFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, int numberOfCuts, int numberOfGuideVanes, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public MitreBendHTFSFrictionCorrelation(IFlowStream stream, double diameter, double radius, double angle, int numberOfCuts, int numberOfGuideVanes, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class OrificeCraneFrictionCorrelation : ICorrelationManager
-    { public OrificeCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public OrificeCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
     public class OrificeHTFSFrictionCorrelation : ICorrelationManager
-    { public OrificeHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue C"); } }
+    { public OrificeHTFSFrictionCorrelation(IFlowStream stream, double pipeDiameter, double throatDiameter, double plateThickness, ILiquidHoldUpCorrelation holdUp) { throw new NotImplementedException("issue D"); }
+      public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); }
+      public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue D"); } }
 }

@@ -44,8 +44,22 @@ namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
 
 namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
 {
-    /// <summary>The correlation a pressure solver calls.</summary>
-    public interface ICorrelationManager { }
+    using BelneLia.Hydraulics.PropertyUtilities;
+
+    /// <summary>
+    /// The correlation a pressure solver calls. The mass flux refers to the given diameter (the solver's inlet diameter).
+    /// </summary>
+    public interface ICorrelationManager
+    {
+        /// <summary>
+        /// Frictional pressure gradient of the stream in its state, Pa per metre of the length the solver is given
+        /// (a fitting is solved over length 1, so for a fitting it is the whole frictional loss); positive.
+        /// </summary>
+        double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter);
+
+        /// <summary>Liquid hold-up (liquid volume fraction), 0 to 1, for the gravity and acceleration terms.</summary>
+        double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter);
+    }
     /// <summary>A liquid hold-up correlation.</summary>
     public interface ILiquidHoldUpCorrelation { }
     /// <summary>A pressure-gradient correlation.</summary>

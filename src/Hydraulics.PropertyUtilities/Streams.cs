@@ -119,10 +119,19 @@ namespace BelneLia.Hydraulics.PropertyUtilities
     }
 
     /// <summary>
-    /// The pressure drop curves of a flare tip, kept by the caller.
+    /// The pressure drop curves of a flare tip, kept by the caller: each curve gives the pressure drop against the
+    /// mass flow of a gas of one molar mass and one density at the tip.
     /// </summary>
     public interface IPressureDropCurveCollection
     {
+        /// <summary>Number of curves.</summary>
+        int Count { get; }
+        /// <summary>Molar mass of the curve's gas, kg/kmol.</summary>
+        double MolecularWeight(int curve);
+        /// <summary>Density of the curve's gas at the tip, kg/m3.</summary>
+        double Density(int curve);
+        /// <summary>The curve's pressure drop at the mass flow, Pa.</summary>
+        double PressureDrop(int curve, double massFlowrate);
     }
 
     /// <summary>

@@ -12,6 +12,8 @@ namespace BelneLia.Hydraulics.TeeJunctionMethodLib
         public IFlowStream MainOutletStream { get; set; }
         public double SideAngle { get; set; }
         public TeeType TypeOfTee { get; set; }
+        public double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue G"); }
+        public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter) { throw new NotImplementedException("issue G"); }
     }
     public class MillerMainMainDPCorrelation : TeePressureDropCorrelation
     {
