@@ -61,7 +61,11 @@ namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
         double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter);
     }
     /// <summary>A liquid hold-up correlation.</summary>
-    public interface ILiquidHoldUpCorrelation { }
+    public interface ILiquidHoldUpCorrelation
+    {
+        /// <summary>Liquid hold-up (liquid volume fraction) at the mass flux in a pipe of the diameter (m) and inclination (degrees).</summary>
+        double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter, double angle);
+    }
     /// <summary>A pressure-gradient correlation.</summary>
     public interface IPressureGradientCorrelation { }
     /// <summary>A flow-regime correlation.</summary>
