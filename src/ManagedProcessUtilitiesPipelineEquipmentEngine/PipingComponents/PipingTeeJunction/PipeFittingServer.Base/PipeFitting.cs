@@ -508,7 +508,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             double Dc, Dk, Dl;
             double error = 100;
-            bool isInitialDPSmaller = false;
+            bool isInitialDPSmaller = BCType != BoundaryConditionType.UnknownBC;
 
             if (calculationMode == CalculationMode.UnknownMode)
                 calculationMode = CalculationMode.SizingMode;

@@ -1,0 +1,67 @@
+using System;
+using BelneLia.Hydraulics.PipeFittingServer;
+using ThermoStandIn;
+using Xunit;
+using static PipeFittingServer.Tests.Fluids;
+
+namespace PipeFittingServer.Tests
+{
+    /// <summary>Rating and sizing of a valve through PipeFitting.Calculate.</summary>
+    public class RatingTests
+    {
+        const double D = 0.05, Drop = 1e4;
+
+        static GlobeValve Make(Stream inlet, Stream outlet) =>
+            new GlobeValve(D, inlet, outlet) { PhysicalPropertyPackage = Package, MethodPackage = MethodType.HTFSMethod, PressureDrop = -Drop };
+
+        /// <summary>The globe valve's loss at the flow and diameter, Pa.</summary>
+        static double Loss(double flow, double diameter)
+        {
+            var s = Water(flow, 5e5);
+            double g = flow / (Math.PI / 4 * diameter * diameter);
+            return new GlobeValve(diameter, s, Empty(s)).getKFactor(s, g) * g * g / (2 * 998);
+        }
+
+        [Fact]
+        public void BothPressuresAndTheDiameterGiveTheFlow()
+        {
+            var inlet = Water(1, 5e5); inlet.MassFlowrate.Erase();
+            var outlet = Water(1, 5e5 - Drop); outlet.MassFlowrate.Erase();
+            var valve = Make(inlet, outlet);
+            double factor;
+            // the mass balance rates the flow; with everything then known Calculate gives the dimension factor
+            Assert.Equal(CalculatedResult.DimensionFactor, valve.Calculate(out factor));
+            Assert.Equal(1, factor, 2);
+            double flow = inlet.MassFlowrate.Value;
+            Assert.Equal(flow, outlet.MassFlowrate.Value, 9);
+            Assert.Equal(Drop, Loss(flow, D), Drop * 0.002);
+
+            var i2 = Water(1, 5e5); i2.MassFlowrate.Erase();
+            var o2 = Water(1, 5e5 - Drop); o2.MassFlowrate.Erase();
+            Assert.Equal(flow, Make(i2, o2).CalculateMassFlowrate(), flow * 0.002);
+        }
+
+        [Fact]
+        public void BothPressuresAndTheFlowGiveTheDiameter()
+        {
+            var inlet = Water(3, 5e5);
+            var outlet = Water(3, 5e5 - Drop);
+            var valve = Make(inlet, outlet);
+            valve.GetPort(1).Diameter.Erase();   // sizing starts from the other port's diameter
+            double size;
+            Assert.Equal(CalculatedResult.Dimension, valve.Calculate(out size));
+            Assert.Equal(Drop, Loss(3, size), Drop * 0.002);
+            Assert.Equal(size, valve.GetPort(1).Diameter.Value, 12);
+        }
+
+        [Fact]
+        public void AllKnownGiveTheDimensionFactor()
+        {
+            var valve = Make(Water(3, 5e5), Water(3, 5e5 - Drop));
+            double factor;
+            Assert.Equal(CalculatedResult.DimensionFactor, valve.Calculate(out factor));
+            Assert.Equal(Drop, Loss(3, factor * D), Drop * 0.002);
+            Assert.Equal(D, valve.GetPort(0).Diameter.Value, 12);
+        }
+    }
+}
