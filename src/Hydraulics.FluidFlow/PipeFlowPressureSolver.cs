@@ -7,6 +7,29 @@ using BelneLia.Hydraulics.PropertyUtilities;
 
 namespace BelneLia.Hydraulics.FluidFlow
 {
+    /// <summary>
+    /// Where the solver evaluates the stream state for the gradient: at the inlet, at the outlet,
+    /// averaged over both ends, or iterated until the ends agree. The other names map to one of these.
+    /// </summary>
+    public enum GradientEstimateMethod
+    {
+        Inlet = 0,
+        Outlet = 1,
+        Average = 2,
+        Iterated = 3,
+        Upstream = Inlet,
+        Fast = Inlet,
+        Downstream = Outlet,
+        StandardEstimate = Average,
+        TwoStep = Average,
+        HomogeneousDensity = Average,
+        HTFSGasFraction = Average,
+        Liquid = Average,
+        Enumerated = Average,
+        Count_Based = Average,
+        StartEndIteration = Iterated,
+        InitialPressureMethod = Iterated
+    }
     /// <summary>Kinetic energy per unit mass of a stream at a mass flux, J/kg.</summary>
     public delegate double CalculateMomentumEnergyDelegate(IFlowStream stream, double massFlux);
 
@@ -60,6 +83,8 @@ namespace BelneLia.Hydraulics.FluidFlow
         public double HeatFlux { get; set; }
         /// <summary>Temperature outside the wall, K (0 when not set): the heat does not carry the fluid past it.</summary>
         public double ExternalTemperature { get; set; }
+        /// <summary>Overall heat transfer coefficient to the external temperature, W/(m2 K).</summary>
+        public double HeatTransferCoefficient { get; set; }
         /// <summary>The frictional correlation.</summary>
         public ICorrelationManager Correlation { get; set; }
         /// <summary>The property package.</summary>
@@ -166,6 +191,9 @@ namespace BelneLia.Hydraulics.FluidFlow
                         dpz = 0.5 * (head(start) + head(end)) * length;
                         break;
                 }
+                var pipe = Correlation as PipeCorrelationManager;
+                if (pipe != null && pipe.UseAGAHead && k > 0 && start.CombinedLiquidPhase == null)
+                    dpz = pipe.AGADensity(start, end) * Gravity * Math.Sin(HTFSUtility.DegreesToRads(Angle)) * length;
                 if (StaticHeadMethod != StaticHeadContributionEnum.Include) dpz = 0;
 
                 // reversible acceleration between the section ends: fall from port 0 to port 1
@@ -229,7 +257,10 @@ namespace BelneLia.Hydraulics.FluidFlow
         private double EndEnthalpy(IFlowStream start, IFlowStream end, double hA, double gA, double gB, double massFlow,
             double length, double diameter, double stepwiseFactor, double flowDirectionFactor)
         {
-            double heat = massFlow > 0 ? HeatFlux * Math.PI * diameter * length / massFlow : 0.0;
+            double flux = HeatFlux;
+            if (HeatTransferCoefficient > 0 && ExternalTemperature > 0)
+                flux += HeatTransferCoefficient * (ExternalTemperature - 0.5 * (start.GetPhaseByID(0).Temperature.Value + end.GetPhaseByID(0).Temperature.Value));
+            double heat = massFlow > 0 ? flux * Math.PI * diameter * length / massFlow : 0.0;
             if (!CalculateEnthalpyChange) return hA + flowDirectionFactor * -stepwiseFactor * heat;
             CalculateMomentumEnergyDelegate ke = MomentumEnergyDelegate ?? HTFSUtility.MomentumEnergy;
             double kinetic = IncludeMomentumEnergy ? ke(start, gA) - ke(end, gB) : 0.0;
@@ -240,7 +271,7 @@ namespace BelneLia.Hydraulics.FluidFlow
         /// <summary>The heat does not carry the fluid past the external temperature.</summary>
         private void LimitByExternalTemperature(IFlowStream start, IFlowStream end)
         {
-            if (ExternalTemperature <= 0 || HeatFlux == 0) return;
+            if (ExternalTemperature <= 0 || (HeatFlux == 0 && HeatTransferCoefficient == 0)) return;
             double tA = start.GetPhaseByID(0).Temperature.Value, tB = end.GetPhaseByID(0).Temperature.Value;
             if ((tA - ExternalTemperature) * (tB - ExternalTemperature) < 0)
                 PhysicalPropertyPackage.ReflashStreamWithSameComposition(end, FlashType.PressureTemperature,

@@ -38,7 +38,17 @@ namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
     /// </summary>
     public enum FlowRegimeEnum
     {
-        UndefinedFlow = 0
+        /// <summary>The method does not define the regime.</summary>
+        UndefinedFlow = 0,
+        SinglePhase,
+        // Beggs and Brill
+        Segregated, Transition, Intermittent, Distributed,
+        // Duns and Ros, Orkiszewski, Aziz-Govier-Fogarasi
+        Bubble, Slug, Mist,
+        // Mandhane; Tulsa
+        Stratified, Wave, ElongatedBubble, Annular, DispersedBubble, StratifiedSmooth, StratifiedWavy, Bubbly,
+        // oil-water patterns (Tulsa three-phase)
+        OilWaterStratified, OilWaterStratifiedMixed, WaterInOilDispersion, OilInWaterDispersion
     }
 }
 
@@ -66,10 +76,23 @@ namespace BelneLia.Hydraulics.FluidFlowInterfaceAndEnum
         /// <summary>Liquid hold-up (liquid volume fraction) at the mass flux in a pipe of the diameter (m) and inclination (degrees).</summary>
         double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter, double angle);
     }
-    /// <summary>A pressure-gradient correlation.</summary>
-    public interface IPressureGradientCorrelation { }
-    /// <summary>A flow-regime correlation.</summary>
-    public interface IFlowRegimeCorrelation { }
+    /// <summary>A pipe's frictional pressure-gradient correlation.</summary>
+    public interface IPressureGradientCorrelation
+    {
+        /// <summary>
+        /// Frictional pressure gradient, Pa/m, of the stream at the mass flux in a pipe of the diameter (m), inclination
+        /// (degrees) and roughness (m) at the liquid hold-up; reports the friction factor and Reynolds number it used.
+        /// </summary>
+        double FrictionalPressureGradient(IFlowStream stream, double massFlux, double diameter, double angle, double roughness,
+            double holdUp, out double frictionFactor, out double reynoldsNumber);
+    }
+
+    /// <summary>A pipe's flow-regime correlation.</summary>
+    public interface IFlowRegimeCorrelation
+    {
+        /// <summary>The flow regime of the stream at the mass flux in a pipe of the diameter (m) and inclination (degrees).</summary>
+        FlowRegimeEnum FlowRegime(IFlowStream stream, double massFlux, double diameter, double angle);
+    }
     /// <summary>A correlation that gives the equivalent length of a fitting.</summary>
     public interface IEquivalentLengthCorrelation
     {

@@ -603,6 +603,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 solver.HeatFlux = this.HeatFlux;
                 solver.ExternalTemperature = this.externalTemp;
+                solver.HeatTransferCoefficient = this.htc > 0 ? 1 / (1 / this.htc + this.Rto) : 0;
             }
 
             solver.PhysicalPropertyPackage = this.pIPPP;
