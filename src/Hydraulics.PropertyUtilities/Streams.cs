@@ -85,7 +85,7 @@ namespace BelneLia.Hydraulics.PropertyUtilities
     /// <summary>
     /// A material stream at a port, handed in by the caller.
     /// </summary>
-    public interface IFlowStream
+    public interface IFlowStream : System.ICloneable
     {
         /// <summary>Mass flow rate, kg/s.</summary>
         IRealValue MassFlowrate { get; }
@@ -97,8 +97,6 @@ namespace BelneLia.Hydraulics.PropertyUtilities
         IPhase GetPhaseByID(int phaseId);
         /// <summary>The phase of the type, or null when the stream lacks it.</summary>
         IPhase GetPhaseByType(PhaseType phaseType);
-        /// <summary>A deep copy.</summary>
-        object Clone();
         /// <summary>Copies the composition, not the state.</summary>
         void CopyStreamComposition(IFlowStream source);
         /// <summary>The gas-liquid flow regime.</summary>

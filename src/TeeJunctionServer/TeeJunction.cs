@@ -18,6 +18,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 		public TeeJunction(TeeAngle Angle, MethodTypeForTee TeeMethod) : base(3)
 		{
+			initialiseTee();
 			m_Theta = Angle;
 			teeMethod = TeeMethod;
 		}
