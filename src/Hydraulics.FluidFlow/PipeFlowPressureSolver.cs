@@ -224,15 +224,8 @@ namespace BelneLia.Hydraulics.FluidFlow
         {
             IPhase gas = stream.GetPhaseByType(PhaseType.Vapour), liquid = stream.CombinedLiquidPhase;
             if (gas == null || liquid == null) return stream.GetPhaseByID(1).Density.Value;
-            double holdUp = Correlation == null ? 1.0 - VoidFraction(stream) : Correlation.LiquidHoldUp(stream, massFlux, InletDiameter);
+            double holdUp = Correlation == null ? UserFrictionFactorCorrelation.HomogeneousHoldUp(stream) : Correlation.LiquidHoldUp(stream, massFlux, InletDiameter);
             return holdUp * liquid.Density.Value + (1 - holdUp) * gas.Density.Value;
-        }
-
-        /// <summary>No-slip gas volume fraction.</summary>
-        private static double VoidFraction(IFlowStream stream)
-        {
-            IPhase gas = stream.GetPhaseByType(PhaseType.Vapour);
-            return gas == null ? 0.0 : gas.MassFraction.Value / gas.Density.Value * HTFSUtility.CalculateEquivalentDensity(stream, 0, 0);
         }
 
         /// <summary>Bernoulli's reversible pressure fall from port 0 to port 1, (u1^2 - u0^2) / (2 v), v averaged.</summary>

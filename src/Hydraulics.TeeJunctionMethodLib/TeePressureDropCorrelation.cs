@@ -54,8 +54,7 @@ namespace BelneLia.Hydraulics.TeeJunctionMethodLib
         /// <summary>No slip.</summary>
         public double LiquidHoldUp(IFlowStream stream, double massFlux, double diameter)
         {
-            IPhase liquid = stream.CombinedLiquidPhase;
-            return liquid == null ? 0 : liquid.MassFraction.Value / liquid.Density.Value * HTFSUtility.CalculateEquivalentDensity(stream, 0, 0);
+            return FluidFlow.UserFrictionFactorCorrelation.HomogeneousHoldUp(stream);
         }
     }
 
