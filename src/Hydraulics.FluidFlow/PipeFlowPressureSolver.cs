@@ -95,6 +95,8 @@ namespace BelneLia.Hydraulics.FluidFlow
         protected double InletDiameter { get; private set; }
         protected double OutletDiameter { get; private set; }
         protected double Angle { get; private set; }
+        /// <summary>Mass flow at the unknown end, kg/s: its own where known, else the known end's.</summary>
+        protected double UnknownEndMassFlow { get; private set; }
         #endregion
 
         /// <summary>Sets the diameters at port 0 and port 1 (m) and the inclination (degrees, rising from port 0).</summary>
@@ -114,6 +116,7 @@ namespace BelneLia.Hydraulics.FluidFlow
         {
             FrictionPressureDrop = GravityPressureDrop = AccelerationPressureDrop = 0.0;
             double massFlow = Math.Abs(knownStream.MassFlowrate.Value) * RatedFlowRatio;
+            UnknownEndMassFlow = unknownStream.MassFlowrate.IsUnknown ? massFlow : Math.Abs(unknownStream.MassFlowrate.Value) * RatedFlowRatio;
             IFlowStream state = (IFlowStream)knownStream.Clone();
             int n = Segments(state, massFlow, length, stepwiseFactor, flowDirectionFactor);
             for (int i = 0; i < n; i++)
@@ -156,6 +159,12 @@ namespace BelneLia.Hydraulics.FluidFlow
             return InletDiameter + (OutletDiameter - InletDiameter) * position;
         }
 
+        /// <summary>Mass flow at the fraction of the path from port 0: the known end's, changing linearly to the unknown end's.</summary>
+        private double FlowAt(double position, double massFlow, double stepwiseFactor)
+        {
+            return massFlow + (UnknownEndMassFlow - massFlow) * (stepwiseFactor < 0 ? position : 1 - position);
+        }
+
         /// <summary>
         /// One segment from the state at position a to position b (fractions of the path from port 0): returns the end
         /// state, or null when the pressure falls to zero. The segment adds its terms to the reported pressure changes.
@@ -163,7 +172,7 @@ namespace BelneLia.Hydraulics.FluidFlow
         protected IFlowStream Step(IFlowStream start, double massFlow, double length, double a, double b,
             double stepwiseFactor, double flowDirectionFactor, int iterations)
         {
-            double dA = DiameterAt(a), dB = DiameterAt(b), gA = massFlow / HTFSUtility.FlowArea(dA), gB = massFlow / HTFSUtility.FlowArea(dB);
+            double dA = DiameterAt(a), dB = DiameterAt(b), gA = FlowAt(a, massFlow, stepwiseFactor) / HTFSUtility.FlowArea(dA), gB = FlowAt(b, massFlow, stepwiseFactor) / HTFSUtility.FlowArea(dB);
             double pA = start.GetPhaseByID(0).Pressure.Value, hA = start.GetPhaseByID(0).Enthalpy.Value;
             IFlowStream end = (IFlowStream)start.Clone();
             double fixedAcceleration = double.NaN, dpf = 0, dpz = 0, dpa = 0;

@@ -52,16 +52,17 @@ namespace PipeFittingServer.Tests
                 Stream outlet;
                 var tee = Make(method, Combining(out outlet), CombiningTypes);
                 Assert.Equal(TeeType.Standard, tee.Style);
-                // main to main: the run loses K heads of the combined flow
-                Assert.Equal(run * Head, tee.GetPressureDifference(0, 1), 3);
+                // main to main: the run loses K heads of the combined flow, and its static pressure also falls by the
+                // velocity change from 6 to 10 kg/s (1 - 0.36 heads); the branch's 4 kg/s rise to 10 (1 - 0.16 heads)
+                Assert.Equal((run + 0.64) * Head, tee.GetPressureDifference(0, 1), 3);
 
                 // CalculatePressureDrop sets the unknown outlet from the run, then solves the branch leg from it
                 var streams = Combining(out outlet);
                 var fresh = Make(method, streams, CombiningTypes);
                 fresh.CalculatePressureDrop();
-                Assert.Equal(5e5 - run * Head, P(outlet), 3);
-                Assert.Equal(P(outlet) + branch * Head, P(streams[2]), 3);
-                Assert.Equal(branch * Head, fresh.GetPressureDifference(2, 1), 3);
+                Assert.Equal(5e5 - (run + 0.64) * Head, P(outlet), 3);
+                Assert.Equal(P(outlet) + (branch + 0.84) * Head, P(streams[2]), 3);
+                Assert.Equal((branch + 0.84) * Head, fresh.GetPressureDifference(2, 1), 3);
             }
         }
 
@@ -73,8 +74,9 @@ namespace PipeFittingServer.Tests
             var branch = Empty(Water(4, 1e5)); branch.MassFlowrate.Value = 4;
             var tee = Make(MethodTypeForTee.Miller, new[] { Water(10, 5e5), run, branch }, new[] { PortType.In, PortType.Out, PortType.Out });
             Assert.Equal(TeeType.Reverse, tee.Style);
-            Assert.Equal(0.04 * Head, tee.GetPressureDifference(0, 1), 3);
-            Assert.Equal(0.89 * Head, tee.GetPressureDifference(0, 2), 3);
+            // the losses less the velocity change from 10 kg/s to 6 (1 - 0.36 heads) and to 4 (1 - 0.16 heads)
+            Assert.Equal((0.04 - 0.64) * Head, tee.GetPressureDifference(0, 1), 3);
+            Assert.Equal((0.89 - 0.84) * Head, tee.GetPressureDifference(0, 2), 3);
 
             // an anti-Y: the branch port is the common inlet and divides between ports 0 and 1
             var leg0 = Empty(Water(4, 1e5)); leg0.MassFlowrate.Value = 4;
@@ -82,8 +84,42 @@ namespace PipeFittingServer.Tests
             var y = Make(MethodTypeForTee.Gardel, new[] { leg0, leg1, Water(10, 5e5) }, new[] { PortType.Out, PortType.Out, PortType.In });
             Assert.Equal(TeeType.AntiY, y.Style);
             y.CalculatePressureDrop();
-            Assert.True(P(leg0) < 5e5 && P(leg1) < 5e5);
+            // each leg loses pressure, less its recovery from 10 kg/s to its own flow
+            Assert.True(P(leg0) < 5e5 + 0.84 * Head && P(leg1) < 5e5 + 0.64 * Head);
             Assert.Equal(6, leg1.MassFlowrate.Value, 9);
+        }
+
+        [Fact]
+        public void IdealFlowTradesPressureForEachPortsOwnVelocity()
+        {
+            // dividing, equal 0.1 m ports: 12 kg/s in at 6 bar, 7 and 5 out; Bernoulli with each port's flow
+            var tee = new TeeJunction(TeeAngle.Standard45Deg, MethodTypeForTee.IdealFlow) { PhysicalPropertyPackage = Package };
+            var outs = new[] { Empty(Water(7, 1e5)), Empty(Water(5, 1e5)) };
+            outs[0].MassFlowrate.Value = 7; outs[1].MassFlowrate.Value = 5;
+            var streams = new[] { Water(12, 6e5), outs[0], outs[1] };
+            for (int i = 0; i < 3; i++)
+            {
+                tee.GetPort(i).Stream = streams[i];
+                tee.GetPort(i).Diameter.Value = D;
+                tee.GetPort(i).Type = i == 0 ? PortType.In : PortType.Out;
+            }
+            tee.CalculatePressureDrop();
+            Assert.Equal(600771.6, P(outs[0]), 1);
+            Assert.Equal(600966.5, P(outs[1]), 1);
+
+            // combining through a 0.08 m branch into a 0.15 m run: the branch leg gives one answer from either end
+            var outlet = Empty(Water(9, 1e5)); outlet.MassFlowrate.Value = 9;
+            var inlets = new[] { Water(5, 4e5), outlet, Water(4, 4.02e5) };
+            var combining = new TeeJunction(TeeAngle.Standard60Deg, MethodTypeForTee.IdealFlow) { PhysicalPropertyPackage = Package, BodyDiameter = 0.15 };
+            for (int i = 0; i < 3; i++)
+            {
+                combining.GetPort(i).Stream = inlets[i];
+                combining.GetPort(i).Diameter.Value = i == 2 ? 0.08 : 0.15;
+                combining.GetPort(i).Type = i == 1 ? PortType.Out : PortType.In;
+            }
+            Assert.Equal(-187.3, combining.GetPressureDifference(2, 1), 1);
+            combining.CalculatePressureDrop();
+            Assert.Equal(187.3, P(outlet) - P(inlets[2]), 1);
         }
 
         [Fact]
