@@ -42,6 +42,24 @@ namespace PipeFittingServer.Tests
         }
 
         [Fact]
+        public void RatingReachesAFlowAboveFiveTimesItsFirstGuess()
+        {
+            GateValve Open(Stream inlet, Stream outlet) =>
+                new GateValve(D, D, 0, 1.0, inlet, outlet) { PhysicalPropertyPackage = Package, MethodPackage = MethodType.HTFSMethod };
+            var inlet = Water(1, 5e5); inlet.MassFlowrate.Erase();
+            var outlet = Water(1, 4.7e5); outlet.MassFlowrate.Erase();
+            var valve = Open(inlet, outlet);
+            valve.PressureDrop = -3e4;
+            double flow = valve.CalculateMassFlowrate();
+            // the first guess is 1 m/s of water through the port; the 0.3 bar drop needs about 48 kg/s
+            Assert.True(flow > 5 * 998 * Math.PI / 4 * D * D);
+            var check = Water(flow, 5e5);
+            var after = Empty(check);
+            Open(check, after).CalculatePressureDrop();
+            Assert.Equal(3e4, P(check) - P(after), 3e4 * 0.002);
+        }
+
+        [Fact]
         public void BothPressuresAndTheFlowGiveTheDiameter()
         {
             var inlet = Water(3, 5e5);

@@ -438,7 +438,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             upperValue = multiplier * aMIn;
             lowerValue = 0;
             testMaxMass = 1000 * aMIn;
-            while (error > requiredAccuracy || (upperValue - lowerValue) / aMIn < 0.2 * requiredAccuracy)
+            while (error > requiredAccuracy && (upperValue - lowerValue) / aMIn >= 0.2 * requiredAccuracy)
             {
                 // Calculate Pressure Drop
                 double testValue = CalculatePressureDrop();
@@ -470,6 +470,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     else
                     {
                         lowerValue = aMIn;
+                        // the top reached below the answer is raised, up to the ceiling
+                        if ((upperValue - lowerValue) / aMIn < 0.2 * requiredAccuracy)
+                            upperValue = Math.Min(multiplier * upperValue, testMaxMass);
                         double sizingDisplacement = Math.Min(0.25 * aMIn,
                                                  Math.Min(0.5 * Math.Abs(upperValue - aMIn),
                                                  0.5 * Math.Abs(testMaxMass - aMIn)));
@@ -478,6 +481,16 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
                 //Assume that inlet flowrate is equal to outlet flowrate
                 Ports[0].Stream.MassFlowrate.Value = Ports[1].Stream.MassFlowrate.Value = aMIn;
+            }
+            // the ceiling reached below the input pressure drop
+            if (error > requiredAccuracy)
+            {
+                if (task == TaskType.Design)
+                {
+                    LogMessage(MessageLogType.mltError, Resources.InputDPTooLarge);
+                    throw new Exception(Resources.InputDPTooLargeFE);
+                }
+                return -1;
             }
 
             updateOtherPort(CalculatedResult.MassFlowrate, aMIn);
