@@ -470,9 +470,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     else
                     {
                         lowerValue = aMIn;
-                        // the top reached below the answer is raised, up to the ceiling
+                        // the top reached below the answer is raised to the ceiling
                         if ((upperValue - lowerValue) / aMIn < 0.2 * requiredAccuracy)
-                            upperValue = Math.Min(multiplier * upperValue, testMaxMass);
+                            upperValue = testMaxMass;
                         double sizingDisplacement = Math.Min(0.25 * aMIn,
                                                  Math.Min(0.5 * Math.Abs(upperValue - aMIn),
                                                  0.5 * Math.Abs(testMaxMass - aMIn)));
