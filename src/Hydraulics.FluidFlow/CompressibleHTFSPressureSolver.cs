@@ -60,7 +60,8 @@ namespace BelneLia.Hydraulics.FluidFlow
             }
             else
             {
-                // the upstream pressure whose downstream pressure is the known one (bisection; a choked trial is too low)
+                // the upstream pressure whose downstream pressure is the known one (bisection; a choked trial is too low;
+                // below the known pressure where the downstream section recovers pressure)
                 double pd = knownStream.GetPhaseByID(0).Pressure.Value, hd = knownStream.GetPhaseByID(0).Enthalpy.Value;
                 double h0 = hd + KineticEnergy(knownStream, massFlow / HTFSUtility.FlowArea(dDown)) - heat;
                 IFlowStream trial = (IFlowStream)knownStream.Clone();
@@ -73,6 +74,7 @@ namespace BelneLia.Hydraulics.FluidFlow
                     return d == null ? -pd : d.GetPhaseByID(0).Pressure.Value - pd;
                 };
                 double lo = pd, hi = 2 * pd;
+                for (int i = 0; i < 60 && miss(lo) > 0; i++) { hi = lo; lo *= 0.5; }
                 for (int i = 0; i < 60 && miss(hi) < 0; i++) { lo = hi; hi *= 2; }
                 for (int i = 0; i < 200 && hi - lo > 1e-3 * Accuracy * pd; i++)
                 {

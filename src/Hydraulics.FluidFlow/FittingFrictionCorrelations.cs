@@ -112,14 +112,14 @@ namespace BelneLia.Hydraulics.FluidFlow
             HtfsLoss(stream, SinglePhaseFlow.KFactorForButterflyValve(ReferenceDiameter, disc, g, openAngle, Viscosity(stream)), g, PlateMultiplier);
     }
 
-    /// <summary>Butterfly valve, Crane: 45 fT up to 8 in, 35 fT up to 14 in, 25 fT above.</summary>
+    /// <summary>Butterfly valve, Crane: 45 fT up to 8 in, 35 fT up to 14 in, 25 fT above (bores below the 8 and 14 in outside diameters).</summary>
     public class ButterflyValveCraneFrictionCorrelation : FittingFrictionCorrelation
     {
         private readonly double k;
         public ButterflyValveCraneFrictionCorrelation(IFlowStream stream, double pipeDiameter, double inletAngle, double openAngle, double discToPipeDiameterRatio, ILiquidHoldUpCorrelation holdUp)
             : base(pipeDiameter, holdUp)
         {
-            k = (pipeDiameter < 0.2 ? 45 : pipeDiameter < 0.4 ? 35 : 25) * Crane.FrictionFactorInTurbulenceZone(pipeDiameter);
+            k = (pipeDiameter < 0.2191 ? 45 : pipeDiameter < 0.3556 ? 35 : 25) * Crane.FrictionFactorInTurbulenceZone(pipeDiameter);
         }
         protected override double Loss(IFlowStream stream, double g) => CraneLoss(stream, k, g);
     }

@@ -70,7 +70,7 @@ namespace BelneLia.Hydraulics.FluidFlow
                           * Math.Sin(HTFSUtility.DegreesToRads(angle));
             if (head != 0)
                 PhysicalPropertyPackage.ReflashStreamWithSameComposition(unknownStream, FlashType.PressureEnthalpy,
-                    p + stepwiseFactor * head, h - stepwiseFactor * Gravity * length * Math.Sin(HTFSUtility.DegreesToRads(angle)));
+                    p + stepwiseFactor * head, h + stepwiseFactor * Gravity * length * Math.Sin(HTFSUtility.DegreesToRads(angle)));
             return unknownStream.GetPhaseByID(0).Pressure.Value > 0;
         }
 

@@ -181,9 +181,9 @@ namespace BelneLia.Hydraulics.FluidFlow
             {
                 // the gradient and the static head where GradientEstimate says
                 IFlowStream port0 = stepwiseFactor < 0 ? start : end, port1 = stepwiseFactor < 0 ? end : start;
-                double flux = massFlow / HTFSUtility.FlowArea(InletDiameter);
-                Func<IFlowStream, double> friction = s => Correlation == null ? 0.0 : Correlation.FrictionalPressureGradient(s, flux, InletDiameter);
-                Func<IFlowStream, double> head = s => MixtureDensity(s, flux) * Gravity * Math.Sin(HTFSUtility.DegreesToRads(Angle));
+                double dM = 0.5 * (dA + dB), flux = 0.5 * (FlowAt(a, massFlow, stepwiseFactor) + FlowAt(b, massFlow, stepwiseFactor)) / HTFSUtility.FlowArea(dM);
+                Func<IFlowStream, double> friction = s => Correlation == null ? 0.0 : Correlation.FrictionalPressureGradient(s, flux, dM);
+                Func<IFlowStream, double> head = s => MixtureDensity(s, flux, dM) * Gravity * Math.Sin(HTFSUtility.DegreesToRads(Angle));
                 switch (k == 0 && GradientEstimate != GradientEstimateMethod.Inlet && GradientEstimate != GradientEstimateMethod.Outlet
                         ? GradientEstimateMethod.Inlet : GradientEstimate)
                 {
@@ -229,11 +229,11 @@ namespace BelneLia.Hydraulics.FluidFlow
         }
 
         /// <summary>Density of the mixture with the correlation's hold-up, kg/m3.</summary>
-        protected double MixtureDensity(IFlowStream stream, double massFlux)
+        protected double MixtureDensity(IFlowStream stream, double massFlux, double diameter)
         {
             IPhase gas = stream.GetPhaseByType(PhaseType.Vapour), liquid = stream.CombinedLiquidPhase;
             if (gas == null || liquid == null) return stream.GetPhaseByID(1).Density.Value;
-            double holdUp = Correlation == null ? UserFrictionFactorCorrelation.HomogeneousHoldUp(stream) : Correlation.LiquidHoldUp(stream, massFlux, InletDiameter);
+            double holdUp = Correlation == null ? UserFrictionFactorCorrelation.HomogeneousHoldUp(stream) : Correlation.LiquidHoldUp(stream, massFlux, diameter);
             return holdUp * liquid.Density.Value + (1 - holdUp) * gas.Density.Value;
         }
 

@@ -802,6 +802,13 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				{
 					IFlowStream tempStream = (IFlowStream)((ICloneable)portUnknown.Stream).Clone();
 					double tempDia = getBodyDiameter();
+					if (MethodType == MethodTypeForTee.PartialFlow && PartialBodyAreaOnFlow)
+					{
+						if (teeType == TeeType.Standard || teeType == TeeType.Y)
+						{
+							tempDia = getPartialBodyDiameter(initPortIndex);
+						}
+					}
 					var teeTup = this.TeeCalculation(initPortIndex, tempStream, tempDia, finalPortIndex, InletStream, InletDiameter, stepFraction);
 					if (teeTup.Item1)
 					{

@@ -32,6 +32,11 @@ namespace PipeFittingServer.Tests
             Assert.Equal(300, T(outlet), 6);
             Assert.Equal(1000, pipe.EquivalentLength, 9);
             Assert.InRange(p2, 30e5, 45e5);
+
+            // rising 30 degrees from the known inlet: the enthalpy falls by g L sin(30)
+            var risen = Empty(inlet);
+            Make(Gas(5, 50e5), risen, 1000, MethodType.IsothermalGasMethod, 30).CalculatePressureDrop();
+            Assert.Equal(H(inlet) - 9.80665 * 500, H(risen), 3);
         }
 
         [Fact]

@@ -41,6 +41,16 @@ namespace PipeFittingServer.Tests
                 Assert.Equal(k[1], k[2], 12);                            // single phase: no two-phase multiplier
             }
 
+            // Crane's butterfly bands by size: an 8 in bore (0.2027 m) takes 45 fT, a 16 in bore (0.381 m) 25 fT
+            foreach (var (bore, craneFt) in new[] { (0.2027, 45.0), (0.381, 25.0) })
+            {
+                var inlet = Water(10, 5e5);
+                var butterfly = new ButterflyValve(bore, inlet, Empty(inlet)) { PhysicalPropertyPackage = Package, MethodPackage = MethodType.CraneMethod };
+                double g = Flux(bore), k = craneFt * BelneLia.Hydraulics.CraneMethodLib.Crane.FrictionFactorInTurbulenceZone(bore);
+                Assert.Equal(k, butterfly.getKFactor(inlet, g), 12);
+                Assert.Equal(-0.5 * k * g * g / 998, butterfly.CalculatePressureDrop(), 6);
+            }
+
             // a half-open gate adds the jet loss (1/(Cc n) - 1)^2, Cc = 1/(1 + 0.639 (1 - n)^0.5)
             var half = new GateValve(D4, D4, 0, 0.5, Flow, Empty(Flow)) { MethodPackage = MethodType.HTFSMethod };
             double cc = 1 / (1 + 0.639 * Math.Sqrt(0.5));

@@ -28,6 +28,11 @@ namespace PipeFittingServer.Tests
             Assert.Equal(-expected, dp, 3);
             Assert.Equal(5e5 - expected, P(outlet), 3);
             Assert.Equal(H(inlet), H(outlet), 3);   // adiabatic, same velocity at both ports
+
+            // water and decane, two liquids and no vapour: the mixture's density, no two-phase multiplier
+            var mixed = new ThermoStandIn.Stream(new[] { ThermoStandIn.Component.Water, ThermoStandIn.Component.Decane }, new[] { 0.5, 0.5 }, 10, 5e5, 300);
+            double rho = 1 / (0.5 / 998 + 0.5 / 730);
+            Assert.Equal(-0.5 * 9.8 * g * g / rho, Make(mixed, Empty(mixed)).CalculatePressureDrop(), 3);
         }
 
         [Fact]

@@ -1,4 +1,5 @@
 using System;
+using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.PipeFittingServer;
 using ThermoStandIn;
 using Xunit;
@@ -32,6 +33,11 @@ namespace PipeFittingServer.Tests
             double crane = Make(wet, Empty(wet), MethodType.CraneMethod).CalculatePressureDrop();
             double craneHtfs = Make(wet, Empty(wet), MethodType.Crane_HTFSMethod).CalculatePressureDrop();
             Assert.True(Math.Abs(craneHtfs) < Math.Abs(crane) && craneHtfs < 0);
+
+            // two liquids and no vapour take no two-phase multiplier
+            var mixed = new Stream(new[] { Component.Water, Component.Decane }, new[] { 0.5, 0.5 }, 10, 5e5, 300);
+            double plate = SinglePhaseFlow.KFactorForOrifice(D, d, 0.003, Flux(D, 10), mixed.CombinedLiquidPhase.Viscosity.Value);
+            Assert.Equal(plate * Beta4, Make(mixed, Empty(mixed), MethodType.HTFSMethod).getKFactor(mixed, Flux(D, 10)), 9);
         }
 
         [Fact]

@@ -39,6 +39,14 @@ namespace PipeFittingServer.Tests
             var i2 = Water(1, 5e5); i2.MassFlowrate.Erase();
             var o2 = Water(1, 5e5 - Drop); o2.MassFlowrate.Erase();
             Assert.Equal(flow, Make(i2, o2).CalculateMassFlowrate(), flow * 0.002);
+
+            // two liquids and no vapour: the first guess takes the liquid's density
+            Stream Mixed(double p) => new Stream(new[] { Component.Water, Component.Decane }, new[] { 0.5, 0.5 }, 1, p, 300);
+            var i3 = Mixed(5e5); i3.MassFlowrate.Erase();
+            var o3 = Mixed(5e5 - Drop); o3.MassFlowrate.Erase();
+            double mixedFlow = Make(i3, o3).CalculateMassFlowrate();
+            var check = Mixed(5e5); check.MassFlowrate.Value = mixedFlow;
+            Assert.Equal(-Drop, Make(check, Empty(check)).CalculatePressureDrop(), Drop * 0.002);
         }
 
         [Fact]
@@ -70,6 +78,13 @@ namespace PipeFittingServer.Tests
             Assert.Equal(CalculatedResult.Dimension, valve.Calculate(out size));
             Assert.Equal(Drop, Loss(3, size), Drop * 0.002);
             Assert.Equal(size, valve.GetPort(1).Diameter.Value, 12);
+
+            // a drop below the valve's loss at ten times the diameter cannot be matched: the sizing ends and aborts
+            var small = Make(Water(3, 5e5), Water(3, 5e5 - 0.01));
+            small.PressureDrop = -0.01;
+            small.GetPort(1).Diameter.Erase();
+            Assert.Equal(CalculatedResult.Dimension, small.Calculate(out size));
+            Assert.Equal(0, size);
         }
 
         [Fact]

@@ -80,6 +80,16 @@ namespace PipeFittingServer.Tests
             Assert.Equal(compressible, pastTransition, 6);
             Assert.NotEqual(compressible, incompressible, 0);
             Assert.InRange(compressible / incompressible, 0.8, 1.25);
+
+            // an enlargement solved from its known outlet: the inlet lies below it, and passes back to that outlet
+            var outlet2 = Gas(2, 10e5);
+            var inlet2 = Empty(outlet2); inlet2.MassFlowrate.Value = 2;
+            Drop(new SuddenEnlargement(0.05, 0.1, inlet2, outlet2), MethodType.CraneMethod, 0);
+            Assert.True(P(inlet2) < 0.98e6);
+            var forward = new Stream(inlet2.Components, inlet2.Fractions, 2, P(inlet2), T(inlet2));
+            var after = Empty(forward);
+            Drop(new SuddenEnlargement(0.05, 0.1, forward, after), MethodType.CraneMethod, 0);
+            Assert.Equal(10e5, P(after), 10e5 * 1e-5);
         }
 
         [Fact]

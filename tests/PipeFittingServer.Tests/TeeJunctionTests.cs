@@ -156,6 +156,12 @@ namespace PipeFittingServer.Tests
             var share = Make(MethodTypeForTee.PartialFlow, Combining(out _), CombiningTypes);
             Assert.Equal(Math.Sqrt(0.4) * D, share.getPartialBodyDiameter(2), 12);
             Assert.NotEqual(BranchPressure(false), BranchPressure(true), 0);
+
+            // with every port known, the pressure difference takes the same partial body from the branch
+            double solved = BranchPressure(true);
+            var known = Make(MethodTypeForTee.PartialFlow, new[] { Water(6, 5e5), Water(10, 4.99e5), Water(4, solved) }, CombiningTypes);
+            known.PartialBodyAreaOnFlow = true;
+            Assert.Equal(solved - 4.99e5, known.GetPressureDifference(1, 2), 3);
         }
 
         [Fact]

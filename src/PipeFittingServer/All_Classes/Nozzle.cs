@@ -42,7 +42,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         protected override double calculateKFactorWithHTFSMethod(IFlowStream stream0, double MassFlux)
         {         
             K = SinglePhaseFlow.KFactorForNozzle(Ports[0].Diameter.Value , throatDiam);            
-            if (stream0.NumberOfPhases > 1)
+            if (stream0.NumberOfPhases > 1 && stream0.GetPhaseByType(PhaseType.Vapor) != null)
             {
                 double fa = TwoPhaseFlow.ValvePlateMultiplier(stream0.CombinedLiquidPhase.Density.Value, stream0.GetPhaseByType(PhaseType.Vapor).Density.Value, stream0.GetPhaseByType(PhaseType.Vapor).MassFraction.Value);
                 K = K * fa;

@@ -354,7 +354,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             K = SinglePhaseFlow.KFactorForOrifice(Ports[0].Diameter.Value , throatDiam , plateThickness , MassFlux , visc);
             double cix = throatDiam / Ports[0].Diameter.Value;
             K = K * Math.Pow(cix, 4);
-            if (stream0.NumberOfPhases > 1)
+            if (stream0.NumberOfPhases > 1 && stream0.GetPhaseByType(PhaseType.Vapor) != null)
             {
                 double ParaK = TwoPhaseFlow.ValvePlateMultiplier(stream0.CombinedLiquidPhase.Density.Value, stream0.GetPhaseByType(PhaseType.Vapor).Density.Value, stream0.GetPhaseByType(PhaseType.Vapor).MassFraction.Value);
                 K = K * ParaK;

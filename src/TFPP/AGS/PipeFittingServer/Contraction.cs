@@ -261,7 +261,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             double throatPressure = pressureRatioThroatToUpstream * stream.GetPhaseByID(0).Pressure.Value;
 
                             IFlowStream vaporStream = (IFlowStream)stream.Clone();
-                            this.pIPPP.ReflashStreamWithSameComposition(vaporStream, FlashType.TPFlash, throatPressure, vaporStream.GetPhaseByID(0).Entropy.Value);
+                            this.pIPPP.ReflashStreamWithSameComposition(vaporStream, FlashType.PS, throatPressure, vaporStream.GetPhaseByID(0).Entropy.Value);
 
                             double ratioThroatToDown = ratioUpToDown / this.diameterRatio;
 
@@ -280,7 +280,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                 {
                                     downStreamP = SinglePhaseFlow.DownstreamPressureForCompressibleEnlargement(this.Ports[1].Diameter.Value, this.Ports[1].Diameter.Value * ratioThroatToDown, criticalChokedMass, vaporStream.GetPhaseByID(0).Pressure.Value, vaporStream.GetPhaseByType(PhaseType.Vapor).Density.Value, vaporStream.GetPhaseByType(PhaseType.Vapor).Cp.Value / vaporStream.GetPhaseByType(PhaseType.Vapor).Cv.Value);
                                 }
-                                staticP = vaporStream.GetPhaseByID(0).Pressure.Value - downStreamP;
+                                staticP = stream.GetPhaseByID(0).Pressure.Value - downStreamP;
                             }
                         }
                     }

@@ -238,10 +238,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             double throaDiam = this.Ports[0].Diameter.Value;
             double f = Crane.FrictionFactorInTurbulenceZone(throaDiam);
-            if (throaDiam < 0.2)
+            if (throaDiam < 0.2191)
                 K = 45 * f;
             else
-                if (throaDiam < 0.4)
+                if (throaDiam < 0.3556)
                     K = 35 * f;
                 else
                     K = 25 * f;

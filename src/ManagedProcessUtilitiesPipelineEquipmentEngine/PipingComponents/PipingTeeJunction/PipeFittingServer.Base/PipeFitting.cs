@@ -552,7 +552,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 Dc = 10 * Dk;
                 Dl = 0;
                 double knownDP = 0;
-                while (error > requiredAccuracy || (Dc - Dl) / Dk > 0.2 * requiredAccuracy)
+                while (error > requiredAccuracy && (Dc - Dl) / Dk > 0.2 * requiredAccuracy)
                 {
                     //update the D of PipeFitting with the current estimate
                     updatePortDiameter(Dk);
@@ -585,6 +585,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         Dc = Dk;
                         Dl = Dk;
                     }
+                }
+                // the bracket closed without matching the specified pressure drop
+                if (error > requiredAccuracy)
+                {
+                    LogMessage(MessageLogType.mltError, Resources.SizingCalcAborted);
+                    return 0.0;
                 }
                 if (calculationMode == CalculationMode.SizingMode)
                 {
@@ -1592,9 +1598,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     nIteration += 1;
                     double oldDH = DH;
                     //Calcualte the kinetic energy
-                    if (stream1.NumberOfPhases < 2)
+                    if (stream1.NumberOfPhases < 2 || stream1.GetPhaseByType(PhaseType.Vapour) == null)
                     {
-                        temp3 = SinglePhaseFlow.MomentumEnergy(MOut, stream1.GetPhaseByID(1).Density.Value);
+                        temp3 = SinglePhaseFlow.MomentumEnergy(MOut, stream1.GetPhaseByID(0).Density.Value);
                     }
                     else
                     {
@@ -1776,7 +1782,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                 pIPPP.ReflashStreamWithSameComposition(stream, FT, Div, D);
                                 break;
                         }
-                        if (Port.Stream.NumberOfPhases < 2)
+                        if (Port.Stream.NumberOfPhases < 2 || stream.GetPhaseByType(PhaseType.Vapour) == null)
                         {
                             Div = E - SinglePhaseFlow.MomentumEnergy(U, stream.GetPhaseByID(0).Density.Value);
                         }
@@ -2091,7 +2097,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             double result;
             double factor = 0.0;
 
-            if (port.Stream.NumberOfPhases < 2)
+            if (port.Stream.NumberOfPhases < 2 || port.Stream.GetPhaseByType(PhaseType.Vapour) == null)
             {
                 if (!port.Stream.MassFlowrate.IsUnknown)
                 {
