@@ -173,6 +173,7 @@ namespace BelneLia.Hydraulics.FluidFlow
             double stepwiseFactor, double flowDirectionFactor, int iterations)
         {
             double dA = DiameterAt(a), dB = DiameterAt(b), gA = FlowAt(a, massFlow, stepwiseFactor) / HTFSUtility.FlowArea(dA), gB = FlowAt(b, massFlow, stepwiseFactor) / HTFSUtility.FlowArea(dB);
+            double dM = 0.5 * (dA + dB), flux = 0.5 * (FlowAt(a, massFlow, stepwiseFactor) + FlowAt(b, massFlow, stepwiseFactor)) / HTFSUtility.FlowArea(dM);
             double pA = start.GetPhaseByID(0).Pressure.Value, hA = start.GetPhaseByID(0).Enthalpy.Value;
             IFlowStream end = (IFlowStream)start.Clone();
             double fixedAcceleration = double.NaN, dpf = 0, dpz = 0, dpa = 0;
@@ -181,7 +182,6 @@ namespace BelneLia.Hydraulics.FluidFlow
             {
                 // the gradient and the static head where GradientEstimate says
                 IFlowStream port0 = stepwiseFactor < 0 ? start : end, port1 = stepwiseFactor < 0 ? end : start;
-                double dM = 0.5 * (dA + dB), flux = 0.5 * (FlowAt(a, massFlow, stepwiseFactor) + FlowAt(b, massFlow, stepwiseFactor)) / HTFSUtility.FlowArea(dM);
                 Func<IFlowStream, double> friction = s => Correlation == null ? 0.0 : Correlation.FrictionalPressureGradient(s, flux, dM);
                 Func<IFlowStream, double> head = s => MixtureDensity(s, flux, dM) * Gravity * Math.Sin(HTFSUtility.DegreesToRads(Angle));
                 switch (k == 0 && GradientEstimate != GradientEstimateMethod.Inlet && GradientEstimate != GradientEstimateMethod.Outlet
@@ -216,7 +216,7 @@ namespace BelneLia.Hydraulics.FluidFlow
 
                 double pB = pA + stepwiseFactor * flowDirectionFactor * dpf + stepwiseFactor * dpz + stepwiseFactor * dpa;
                 if (pB <= 0) return null;
-                double hB = EndEnthalpy(start, end, hA, gA, gB, massFlow, length, 0.5 * (dA + dB), stepwiseFactor, flowDirectionFactor);
+                double hB = EndEnthalpy(start, end, hA, gA, gB, massFlow, length, dM, stepwiseFactor, flowDirectionFactor);
                 PhysicalPropertyPackage.ReflashStreamWithSameComposition(end, FlashType.PressureEnthalpy, pB, hB);
                 LimitByExternalTemperature(start, end);
                 if (k > 0 && Math.Abs(pB - lastP) <= Accuracy * 0.01 * pA) break;
