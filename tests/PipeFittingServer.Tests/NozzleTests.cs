@@ -33,6 +33,13 @@ namespace PipeFittingServer.Tests
             var mixed = new ThermoStandIn.Stream(new[] { ThermoStandIn.Component.Water, ThermoStandIn.Component.Decane }, new[] { 0.5, 0.5 }, 10, 5e5, 300);
             double rho = 1 / (0.5 / 998 + 0.5 / 730);
             Assert.Equal(-0.5 * 9.8 * g * g / rho, Make(mixed, Empty(mixed)).CalculatePressureDrop(), 3);
+
+            // a liquid losing over 15 % of its inlet pressure has no gas throat to choke
+            var low = Water(14, 1e5);
+            var nozzle = Make(low, Empty(low));
+            g = 14 / Area;
+            Assert.Equal(-0.5 * 9.8 * g * g / 998, nozzle.CalculatePressureDrop(), 3);   // 15601 Pa
+            Assert.False(nozzle.IsChoked);
         }
 
         [Fact]

@@ -67,7 +67,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 if ((DP / stream.GetPhaseByID(0).Pressure.Value) > 0.15)        // Idelchik, p191, Chapter 4 5th paragraph, upstream velocity >= 0.5 Warning: flow can be into chock
                 {
-                    if (stream.NumberOfPhases != 1 || stream.GetPhaseByID(1).PhaseType != PhaseType.Solid)
+                    if (stream.NumberOfPhases != 1 || stream.GetPhaseByID(1).PhaseType == PhaseType.Vapour)
                     {
                         isUpstreamCMExist = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, pIPPP, minPortDiam, ref vch, ref mcn);     // p90, Idelchik
 
