@@ -2007,13 +2007,13 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             return null;
         }
-        //Sudden contract or expand
-        internal (bool IsReducerChoked, double SwageDpf, double SwageDpa, double SwageDpz)
+        //Sudden contract or expand; solved when the swage gives a drop (none when it chokes)
+        internal (bool IsReducerSolved, double SwageDpf, double SwageDpa, double SwageDpz)
                 SwageCalculation(IFlowStream unknownStream, double unknownDiameter, IFlowStream knownStream, double knownDiameter,
                        MethodType swageMethod, double compressTrans, double stepFactor)
         {
             Swage shard = null;
-            bool IsReducerChoked = false;
+            bool IsReducerSolved = false;
             double SwageDpf = 0.0;
             double SwageDpa = 0.0;
             double SwageDpz = 0.0;
@@ -2070,14 +2070,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 double dp = shard.CalculatePressureDrop(end, start);
                 if (dp != RealValue.FEMPTY)
                 {
-                    IsReducerChoked = true;
+                    IsReducerSolved = true;
                     SwageDpf = shard.DPf;
                     SwageDpa = shard.DPa;
                     SwageDpz = shard.DPz;
                 }
             }
 
-            return (IsReducerChoked, SwageDpf, SwageDpa, SwageDpz);
+            return (IsReducerSolved, SwageDpf, SwageDpa, SwageDpz);
         }
         //This function is used to provide a specific port diameter value based on  various calculation mode
         //and geometry defined for both calculationMode and fitting type
