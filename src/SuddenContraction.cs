@@ -1,0 +1,41 @@
+using System;
+using CraneMethodLib = BelneLia.Hydraulics.CraneMethodLib;
+using HTFSMethodLib = BelneLia.Hydraulics.HTFSMethodLib;
+using FluidFlow = BelneLia.Hydraulics.FluidFlow;
+using BelneLia.Components.Utilities;
+using BelneLia.Hydraulics.PropertyUtilities;
+using Utilities = BelneLia.Hydraulics.Utilities;
+
+namespace BelneLia.Hydraulics.PipeFittingServer
+{
+	[System.Runtime.InteropServices.ComVisible(false)]
+	public class SuddenContraction : Contraction, ISuddenContraction
+	{
+		#region Constructor
+		public SuddenContraction()
+		{
+		}
+
+		public SuddenContraction(double UpstreamDiam, double DownstreamDiam, IFlowStream streamIn, IFlowStream streamOut) : 
+			base(UpstreamDiam, DownstreamDiam, streamIn, streamOut)
+		{
+		}
+		#endregion
+
+		#region Implementations of abstract methods
+
+		protected override double calculateKFactorWithHTFSMethod(
+			IFlowStream stream0, double MassFlux)
+		{
+            return HTFSMethodLib.SinglePhaseFlow.KFactorForSuddenContraction(diameterRatio);
+		}
+
+		public override string ToString()
+		{
+			return AHResources.Resources.FittingSuddenContraction;
+		}
+
+		#endregion
+
+	}
+}
