@@ -182,7 +182,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     {
                         if (StepwiseFactor > 0)
                         {
-                            PipeFlowFunctions.getChokingCondition(pIPPP, Ports[1].Stream, Ports[0].Stream, Ports[0].Diameter.Value, getMinimumDiameter(), (int)methodType, requiredAccuracy, StepwiseFactor);
+                            PipeFlowFunctions.getChokingCondition(physicalPropertyPackage, Ports[1].Stream, Ports[0].Stream, Ports[0].Diameter.Value, getMinimumDiameter(), (int)methodType, requiredAccuracy, StepwiseFactor);
                             LogMessage(MessageLogType.Critical, Resources.FlowChokedUpstreamEstimated);
                         }
                         else
@@ -236,7 +236,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 
             pipeFlow.HeatFlux = 0;
-            pipeFlow.PhysicalPropertyPackage = pIPPP;
+            pipeFlow.PhysicalPropertyPackage = physicalPropertyPackage;
             pipeFlow.Accuracy = RequiredAccuracy;
             double d = Ports[0].Diameter.Value;
             pipeFlow.SetGeometricalParameters(d, d, 0.0);
@@ -403,7 +403,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 
 
-                    pIPPP.ReflashStreamWithSameComposition(newStream, FlashType.PH, newP, drho);
+                    physicalPropertyPackage.ReflashStreamWithSameComposition(newStream, FlashType.PH, newP, drho);
 
                     CalculateKAndf(newStream, MassFlux, out K, out friction_f);
                     total_dp = HTFSUtility.CalculateFrictionalPressureGradientInBend(newStream, port.Diameter.Value, MassFlux, friction_f, K, radius) * FlowDirectionFactor;
@@ -426,7 +426,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 if (checkChoking)
                 {
-                    IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, newStream, Area0);
+                    IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, newStream, Area0);
                     if (IsChoked == true)
                     {
                         if (StepwiseFactor > 0) chokedLocation = ChokedLocationEnum.Inlet;
@@ -443,7 +443,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     deltaH *= (dpl - (allReadyCalLength - deltaP)) / deltaP;
                     newP = lastStream.GetPhaseByID(0).Pressure.Value + StepwiseFactor * deltaH;
                     var newH = lastStream.GetPhaseByID(0).Enthalpy.Value + (newStream.GetPhaseByID(0).Enthalpy.Value - lastStream.GetPhaseByID(0).Enthalpy.Value) * (dpl - (allReadyCalLength - deltaP)) / deltaP;
-                    pIPPP.ReflashStreamWithSameComposition(newStream, FlashType.PH, newP, newH);
+                    physicalPropertyPackage.ReflashStreamWithSameComposition(newStream, FlashType.PH, newP, newH);
                 }
 
                 dp = newStream.GetPhaseByID(0).Pressure.Value - stream0.GetPhaseByID(0).Pressure.Value;

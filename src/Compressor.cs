@@ -203,7 +203,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             }
 
             r.HeatFlux = 0;
-            r.PhysicalPropertyPackage = pIPPP;
+            r.PhysicalPropertyPackage = physicalPropertyPackage;
             r.Accuracy = this.RequiredAccuracy;
             double diameter = this.Ports[0].Diameter.Value;
             r.SetGeometricalParameters(diameter, diameter, 0);

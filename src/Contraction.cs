@@ -228,7 +228,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     //use the contraction in incompressible flow to calculate critical flow
                     double ratioUpToDown = this.diameterRatio / Math.Sqrt(1 + Math.Sqrt(this.K));
                     double criticalChokedMass = massFlux / (ratioUpToDown * ratioUpToDown);
-                    checkGasChokingForKNotZero = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, this.pIPPP, ratioUpToDown, ref criticalDP, ref criticalMassFlux);
+                    checkGasChokingForKNotZero = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, this.physicalPropertyPackage, ratioUpToDown, ref criticalDP, ref criticalMassFlux);
                     if (criticalMassFlux == RealValue.FEMPTY)
                     {
                         criticalMassFlux = 1e20;
@@ -261,7 +261,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             double throatPressure = pressureRatioThroatToUpstream * stream.GetPhaseByID(0).Pressure.Value;
 
                             IFlowStream vaporStream = (IFlowStream)stream.Clone();
-                            this.pIPPP.ReflashStreamWithSameComposition(vaporStream, FlashType.PS, throatPressure, vaporStream.GetPhaseByID(0).Entropy.Value);
+                            this.physicalPropertyPackage.ReflashStreamWithSameComposition(vaporStream, FlashType.PS, throatPressure, vaporStream.GetPhaseByID(0).Entropy.Value);
 
                             double ratioThroatToDown = ratioUpToDown / this.diameterRatio;
 
@@ -274,7 +274,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             {
                                 if (vaporStream.NumberOfPhases > 1)
                                 {
-                                    downStreamP = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(vaporStream, this.pIPPP, criticalChokedMass, ratioThroatToDown);
+                                    downStreamP = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(vaporStream, this.physicalPropertyPackage, criticalChokedMass, ratioThroatToDown);
                                 }
                                 else
                                 {
@@ -300,7 +300,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 // check temperature if calculated from S-P flash
                 calculateDH(stream, massFlux, staticP);
                 IFlowStream downStream = (IFlowStream)stream.Clone();
-                this.pIPPP.ReflashStreamWithSameComposition(downStream, FlashType.HPFlash, downStream.GetPhaseByID(0).Pressure.Value - staticP, downStream.GetPhaseByID(0).Enthalpy.Value + this.DH * -1 * StepwiseFactor);
+                this.physicalPropertyPackage.ReflashStreamWithSameComposition(downStream, FlashType.HPFlash, downStream.GetPhaseByID(0).Pressure.Value - staticP, downStream.GetPhaseByID(0).Enthalpy.Value + this.DH * -1 * StepwiseFactor);
 
                 // revise DPa to DP
                 rho = HTFSUtility.CalculateEquivalentDensity(stream, massFlux, 0);

@@ -219,7 +219,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     }
                     else
                     {
-                        downStreamP = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(stream, this.pIPPP, massFlux, this.diameterRatio);
+                        downStreamP = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(stream, this.physicalPropertyPackage, massFlux, this.diameterRatio);
                     }
                     staticP = stream.GetPhaseByID(0).Pressure.Value - downStreamP;
                 }
@@ -229,7 +229,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     // test downstreamStatic P and calculate new DPa
                     calculateDH(stream, massFlux, staticP);
                     IFlowStream downStream = (IFlowStream)stream.Clone();
-                    this.pIPPP.ReflashStreamWithSameComposition(downStream, FlashType.HPFlash, downStream.GetPhaseByID(0).Pressure.Value - staticP, downStream.GetPhaseByID(0).Enthalpy.Value + this.DH);
+                    this.physicalPropertyPackage.ReflashStreamWithSameComposition(downStream, FlashType.HPFlash, downStream.GetPhaseByID(0).Pressure.Value - staticP, downStream.GetPhaseByID(0).Enthalpy.Value + this.DH);
 
                     rho = HTFSUtility.CalculateEquivalentDensity(stream, massFlux, 0);
                     double rhoo = HTFSUtility.CalculateEquivalentDensity(downStream, massFluxNew, 0);

@@ -203,7 +203,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				if(checkChoking)
 				{
 					// Check choked flow
-					IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, stream0, area);
+					IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, stream0, area);
 				}
 				if(!IsChoked)
 				{
@@ -223,7 +223,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						// Check if we can calculate for downstream
 						if(StepwiseFactor > 0)
 						{
-							PipeFlowFunctions.getChokingCondition(pIPPP, Ports[(int)PortNumber.DownstreamPort].Stream, Ports[(int)PortNumber.InletPort].Stream, 
+							PipeFlowFunctions.getChokingCondition(physicalPropertyPackage, Ports[(int)PortNumber.DownstreamPort].Stream, Ports[(int)PortNumber.InletPort].Stream, 
 								Ports[(int)PortNumber.InletPort].Diameter.Value, getMinimumDiameter(), 
 								(int)methodType, requiredAccuracy, StepwiseFactor); 
 						
@@ -300,7 +300,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			// Create the base tools we need
 			PipeFlowPressureSolver solver = new PipeFlowPressureSolverLengthMethod();
 			solver.HeatFlux = 0;
-			solver.PhysicalPropertyPackage = pIPPP;
+			solver.PhysicalPropertyPackage = physicalPropertyPackage;
 			solver.Accuracy = RequiredAccuracy;
 
 			solver.SetGeometricalParameters(TipDiameter, 1000.0 * TipDiameter, 0);

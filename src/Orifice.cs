@@ -114,7 +114,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 double throatArea = HTFSUtility.FlowArea(throatDiam);
                 if (checkChoking && StepwiseFactor < 0)
                 {
-                    IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, thisStream, throatArea);
+                    IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, thisStream, throatArea);
                 }
                 if (!IsChoked)
                 {
@@ -129,25 +129,25 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     {                        
                         // Step 1 contraction
                         IFlowStream clonedStream = (IFlowStream)thisStream.Clone();
-                        (bool vlv, double friction, double shock, double dz) st = SwageCalculation(clonedStream, ThroatDiameter, thisStream,Ports[StartPortNo].Diameter.Value, SwageCalculationMethod, CompressibleTransitionFactor, StepwiseFactor);
+                        (bool solved, double friction, double shock, double dz) contraction = SwageCalculation(clonedStream, ThroatDiameter, thisStream,Ports[StartPortNo].Diameter.Value, SwageCalculationMethod, CompressibleTransitionFactor, StepwiseFactor);
                        
-                        if (st.vlv)
+                        if (contraction.solved)
                         {
                             double pdrop = clonedStream.GetPhaseByID(0).Pressure.Value - thisStream.GetPhaseByID(0).Pressure.Value;
                             DP += pdrop;
-                            DPf += st.friction;
-                            DPa += st.shock;
-                            DPz += st.dz;
+                            DPf += contraction.friction;
+                            DPa += contraction.shock;
+                            DPz += contraction.dz;
                             // Step 2 expansion
-                            (bool vlv, double friction, double shock, double dz) st1 =  SwageCalculation(Ports[EndPortNo].Stream, Ports[EndPortNo].Diameter.Value, clonedStream, ThroatDiameter, SwageCalculationMethod, CompressibleTransitionFactor, StepwiseFactor);
-                            if (st1.vlv)
+                            (bool solved, double friction, double shock, double dz) expansion =  SwageCalculation(Ports[EndPortNo].Stream, Ports[EndPortNo].Diameter.Value, clonedStream, ThroatDiameter, SwageCalculationMethod, CompressibleTransitionFactor, StepwiseFactor);
+                            if (expansion.solved)
                             {
                                 
                                 double pdrop1 = Ports[EndPortNo].Stream.GetPhaseByID(0).Pressure.Value - clonedStream.GetPhaseByID(0).Pressure.Value;
                                 DP += pdrop1;
-                                DPf += st1.friction;
-                                DPa += st1.shock;
-                                DPz += st1.dz;
+                                DPf += expansion.friction;
+                                DPa += expansion.shock;
+                                DPz += expansion.dz;
                             }
                         }                        
                     }
@@ -161,13 +161,13 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     if (checkChoking && StepwiseFactor > 0)
                     {
                         IFlowStream thisStreamQ = (IFlowStream)Ports[EndPortNo].Stream.Clone();                        
-                        IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, thisStreamQ, throatArea);
+                        IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, thisStreamQ, throatArea);
                     }
                     if (IsChoked)
                     {
                         if (StepwiseFactor > 0)
                         {
-                            PipeFlowFunctions.getChokingCondition(pIPPP, Ports[1].Stream, Ports[0].Stream, Ports[0].Diameter.Value, getMinimumDiameter(), (int)methodType, requiredAccuracy, StepwiseFactor);
+                            PipeFlowFunctions.getChokingCondition(physicalPropertyPackage, Ports[1].Stream, Ports[0].Stream, Ports[0].Diameter.Value, getMinimumDiameter(), (int)methodType, requiredAccuracy, StepwiseFactor);
                             LogMessage(MessageLogType.Error, AH.Resources.FlowChokedUpstreamEstimated);
                         }
                         else
@@ -272,7 +272,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             PipeFlowPressureSolver lpSolver = new PipeFlowPressureSolverLengthMethod();
             lpSolver.HeatFlux = 0;
-            lpSolver.PhysicalPropertyPackage = pIPPP;
+            lpSolver.PhysicalPropertyPackage = physicalPropertyPackage;
             lpSolver.Accuracy = RequiredAccuracy;            
             lpSolver.SetGeometricalParameters(PipeDiameter, PipeDiameter, 0);
             if (lMethod == MethodType.HTFSMethod)
@@ -313,7 +313,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             CompressibleHTFSPressureSolver lpSolver = new BelneLia.Hydraulics.FluidFlow.CompressibleHTFSPressureSolver();
             lpSolver.HeatFlux = 0 ;
-            lpSolver.PhysicalPropertyPackage = pIPPP ;
+            lpSolver.PhysicalPropertyPackage = physicalPropertyPackage ;
             lpSolver.Accuracy = RequiredAccuracy ;            
             lpSolver.MomentumEnergyDelegate = HTFSUtility.MomentumEnergy ;
             lpSolver.UseIdealGasApproximation = false;

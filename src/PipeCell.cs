@@ -348,7 +348,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     IFlowStream streamOut = this.Ports[this.EndPortNo].Stream;
 
                     if (this.checkChoking == true)
-                        this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, streamIn, area);
+                        this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, streamIn, area);
 
                     if (!this.IsChoked)
                     {
@@ -379,7 +379,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             {
 
                                 if (this.checkChoking == true)
-                                    this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, streamOut, area);
+                                    this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, streamOut, area);
 
                                 calculatedPressureDrop = streamOut.GetPhaseByID(0).Pressure.Value -
                                                          streamIn.GetPhaseByID(0).Pressure.Value;
@@ -416,7 +416,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                             if (this.StepwiseFactor > 0)
                             {
-                                PipeFlowFunctions.getChokingCondition(pIPPP, this.Ports[1].Stream, this.Ports[0].Stream,
+                                PipeFlowFunctions.getChokingCondition(physicalPropertyPackage, this.Ports[1].Stream, this.Ports[0].Stream,
                                     this.Ports[0].Diameter.Value, getMinimumDiameter(),
                                     (int)this.methodType,
                                     this.requiredAccuracy,
@@ -470,7 +470,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     solver.Accuracy = this.RequiredAccuracy;
                     double diameter = this.Ports[this.StartPortNo].Diameter.Value;
                     solver.SetGeometricalParameters(diameter, diameter, this.Angle);
-                    solver.PhysicalPropertyPackage = this.pIPPP;
+                    solver.PhysicalPropertyPackage = this.physicalPropertyPackage;
                     solver.FrictionFactorMethod = this.mFrictionFactorMethod;
                     solver.IncludeMomentumEnergy = this.IncludeKineticEnergy;
                     solver.FittingCoeffA = this.FittingCoeffA;
@@ -606,7 +606,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 solver.HeatTransferCoefficient = this.htc > 0 ? 1 / (1 / this.htc + this.Rto) : 0;
             }
 
-            solver.PhysicalPropertyPackage = this.pIPPP;
+            solver.PhysicalPropertyPackage = this.physicalPropertyPackage;
             solver.Accuracy = this.RequiredAccuracy;
 
             double diameter = this.Ports[this.StartPortNo].Diameter.Value;

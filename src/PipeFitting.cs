@@ -35,7 +35,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         protected double DH;
         protected IRealValue EmptyReal = new RealValue();
         // The physical property package
-        protected IPhysicalPropertyPackage pIPPP;
+        protected IPhysicalPropertyPackage physicalPropertyPackage;
         //Specifies the type of flash calculation for unknown downstream boundary condition.
         protected FlashType flashType;
         //Specifies the calculation mode for a pipe fitting.
@@ -776,11 +776,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             get
             {
-                return pIPPP;
+                return physicalPropertyPackage;
             }
             set
             {
-                pIPPP = value;
+                physicalPropertyPackage = value;
             }
         }
 
@@ -1020,7 +1020,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             log = null;
             methodType = MethodType.HTFSMethod;
             requiredAccuracy = 0.001;
-            pIPPP = null;
+            physicalPropertyPackage = null;
             StepwiseFactor = 0;
             FlowDirectionFactor = 1;
             task = TaskType.UnknownTask;
@@ -1165,37 +1165,37 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     result = true;
                     if (PressureIsKnown && TemperatureIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureTemperature,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureTemperature,
                                                         P.Pressure.Value, P.Temperature.Value);
                     }
                     else if (PressureIsKnown && EnthalpyIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureEnthalpy,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureEnthalpy,
                                                         P.Pressure.Value, P.Enthalpy.Value);
                     }
                     else if (PressureIsKnown && EntropyIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureEntropy,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureEntropy,
                                                         P.Pressure.Value, P.Entropy.Value);
                     }
                     else if (PressureIsKnown && VapourFractionIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureVapourFraction,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.PressureVapourFraction,
                                                         P.Pressure.Value, P.MolarVapourFraction.Value);
                     }
                     else if (TemperatureIsKnown && EnthalpyIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.TemperatureEnthalpy,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.TemperatureEnthalpy,
                                                         P.Temperature.Value, P.Enthalpy.Value);
                     }
                     else if (TemperatureIsKnown && EntropyIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.TemperatureEntropy,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.TemperatureEntropy,
                                                         P.Temperature.Value, P.Entropy.Value);
                     }
                     else if (EnthalpyIsKnown && VapourFractionIsKnown)
                     {
-                        pIPPP.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.EnthalpyVapourFraction,
+                        physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[PortIndex].Stream, FlashType.EnthalpyVapourFraction,
                                                         P.Enthalpy.Value, P.MolarVapourFraction.Value);
                     }
                     else
@@ -1528,7 +1528,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         break;
                     }
 
-                    pIPPP.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, H);
+                    physicalPropertyPackage.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, H);
                     if (methodType == MethodType.HTFSMethod)
                     {
                         dens = HTFSUtility.CalculateEquivalentDensity(stream1, MassFlux, 0.0);
@@ -1565,8 +1565,8 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             try
             {
-                FlashCalculationLevelEnum FlashLevel = pIPPP.FlashLevel;
-                pIPPP.FlashLevel = FlashCalculationLevelEnum.Basic;
+                FlashCalculationLevelEnum FlashLevel = physicalPropertyPackage.FlashLevel;
+                physicalPropertyPackage.FlashLevel = FlashCalculationLevelEnum.Basic;
                 //
                 // stagnantH is the stagnant enthalpy of inlet stream.
                 // This stagnant enthalpy will keep constant during Iteration to
@@ -1616,7 +1616,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     //Energy decrease due to kinetic energy increase
                     double H = stagnantH - temp3;
                     //calculate and set the properties of port stream
-                    pIPPP.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, H);
+                    physicalPropertyPackage.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, H);
 
                     DH = H - streamIn.GetPhaseByID(0).Enthalpy.Value;
                     if (Math.Abs(1 - oldDH / DH) < requiredAccuracy ||
@@ -1651,7 +1651,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                 case 4:
                                     throw new Exception(Resources.UnknownRoot);
                                 default:// Need Function Evaluation
-                                    pIPPP.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, low);
+                                    physicalPropertyPackage.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, low);
                                     temp3 = HTFSUtility.CalculateStagnationSpecificEnthalpy(stream1, MOut);
                                     if (Math.Abs(temp3) < Math.Abs(1.5 * stagnantH))
                                     {
@@ -1664,7 +1664,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                         {
                                             nIteration += 1;
                                             low = oldH + 0.2 * error;
-                                            pIPPP.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, low);
+                                            physicalPropertyPackage.ReflashStreamWithSameComposition(stream1, FlashType.PressureEnthalpy, P, low);
                                             //    # Evaluation
                                             temp3 = HTFSUtility.CalculateStagnationSpecificEnthalpy(stream1, MOut);
                                             evalue = stagnantH - temp3;
@@ -1696,7 +1696,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     }
                 }
                 DH *= -StepwiseFactor;
-                pIPPP.FlashLevel = FlashLevel;
+                physicalPropertyPackage.FlashLevel = FlashLevel;
             }
             catch (Exception ex)
             {
@@ -1776,10 +1776,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         {
                             case FlashType.PressureEnthalpy:
                             case FlashType.TemperatureEnthalpy:
-                                pIPPP.ReflashStreamWithSameComposition(stream, FT, D, Div);
+                                physicalPropertyPackage.ReflashStreamWithSameComposition(stream, FT, D, Div);
                                 break;
                             case FlashType.EnthalpyVapourFraction:
-                                pIPPP.ReflashStreamWithSameComposition(stream, FT, Div, D);
+                                physicalPropertyPackage.ReflashStreamWithSameComposition(stream, FT, Div, D);
                                 break;
                         }
                         if (Port.Stream.NumberOfPhases < 2 || stream.GetPhaseByType(PhaseType.Vapour) == null)
@@ -1896,7 +1896,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             }
                             else
                             {
-                                pIPPP.ReflashStreamWithSameComposition(streamOut, FlashType.PressureEnthalpy, P, Hout);
+                                physicalPropertyPackage.ReflashStreamWithSameComposition(streamOut, FlashType.PressureEnthalpy, P, Hout);
                                 theDP = calculateDP(streamOut, massFlux);
                             }
                             if (IsChoked)
@@ -2012,68 +2012,68 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 SwageCalculation(IFlowStream unknownStream, double unknownDiameter, IFlowStream knownStream, double knownDiameter,
                        MethodType swageMethod, double compressTrans, double stepFactor)
         {
-            Swage shard = null;
+            Swage swage = null;
             bool IsReducerSolved = false;
             double SwageDpf = 0.0;
             double SwageDpa = 0.0;
             double SwageDpz = 0.0;
             if (stepFactor == 1)
             {
-                double OrfDia = unknownDiameter;
-                double ExdDia = knownDiameter;
-                if (OrfDia > ExdDia)
+                double upstreamDiam = unknownDiameter;
+                double downstreamDiam = knownDiameter;
+                if (upstreamDiam > downstreamDiam)
                 {
-                    shard = new SuddenContraction(OrfDia, ExdDia, unknownStream, knownStream);
+                    swage = new SuddenContraction(upstreamDiam, downstreamDiam, unknownStream, knownStream);
                 }
                 else
                 {
-                    shard = new SuddenEnlargement(OrfDia, ExdDia, unknownStream, knownStream);
+                    swage = new SuddenEnlargement(upstreamDiam, downstreamDiam, unknownStream, knownStream);
                 }
             }
             else
             {
-                double OrfDia = knownDiameter;
-                double ExdDia = unknownDiameter;
-                if (OrfDia > ExdDia)
+                double upstreamDiam = knownDiameter;
+                double downstreamDiam = unknownDiameter;
+                if (upstreamDiam > downstreamDiam)
                 {
-                    shard = new SuddenContraction(OrfDia, ExdDia, knownStream, unknownStream);
+                    swage = new SuddenContraction(upstreamDiam, downstreamDiam, knownStream, unknownStream);
                 }
                 else
                 {
-                    shard = new SuddenEnlargement(OrfDia, ExdDia, knownStream, unknownStream);
+                    swage = new SuddenEnlargement(upstreamDiam, downstreamDiam, knownStream, unknownStream);
                 }
             }
-            if (shard != null)
+            if (swage != null)
             {
-                shard.PhysicalPropertyPackage = pIPPP;
-                shard.MethodPackage = swageMethod;
-                shard.CompressibleTransitionFactor = compressTrans;
-                shard.Task = TaskType.Simulation;
+                swage.PhysicalPropertyPackage = physicalPropertyPackage;
+                swage.MethodPackage = swageMethod;
+                swage.CompressibleTransitionFactor = compressTrans;
+                swage.Task = TaskType.Simulation;
                 unknownStream.MassFlowrate.Erase();
-                shard.CheckChoking = true;
-                shard.RequiredAccuracy = RequiredAccuracy;
-                shard.IsChoked = false;
-                shard.IncludeKineticEnergy = IncludeKineticEnergy;
+                swage.CheckChoking = true;
+                swage.RequiredAccuracy = RequiredAccuracy;
+                swage.IsChoked = false;
+                swage.IncludeKineticEnergy = IncludeKineticEnergy;
                 int start, end;
                 if (stepFactor == 1)
                 {
-                    shard.BoundaryCondition = BoundaryConditionType.OutletBC;
+                    swage.BoundaryCondition = BoundaryConditionType.OutletBC;
                     start = 1; // the inlet for the swage
                     end = 0; // the outlet for the swage
                 }
                 else
                 {
-                    shard.BoundaryCondition = BoundaryConditionType.InletBC;
+                    swage.BoundaryCondition = BoundaryConditionType.InletBC;
                     start = 0;
                     end = 1;
                 }
-                double dp = shard.CalculatePressureDrop(end, start);
+                double dp = swage.CalculatePressureDrop(end, start);
                 if (dp != RealValue.FEMPTY)
                 {
                     IsReducerSolved = true;
-                    SwageDpf = shard.DPf;
-                    SwageDpa = shard.DPa;
-                    SwageDpz = shard.DPz;
+                    SwageDpf = swage.DPf;
+                    SwageDpa = swage.DPa;
+                    SwageDpz = swage.DPz;
                 }
             }
 
@@ -2208,7 +2208,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 {
                     otherP = Ports[StartPortNo].Stream.GetPhaseByID(0).Pressure.Value + DP;
                     otherH = Ports[StartPortNo].Stream.GetPhaseByID(0).Enthalpy.Value + DH;
-                    pIPPP.ReflashStreamWithSameComposition(Ports[EndPortNo].Stream, FlashType.PressureEnthalpy, otherP, otherH);
+                    physicalPropertyPackage.ReflashStreamWithSameComposition(Ports[EndPortNo].Stream, FlashType.PressureEnthalpy, otherP, otherH);
                 }
             }
             catch (Exception ex)

@@ -273,7 +273,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Downstream;
 
 			mySolver.HeatFlux = 0.0;
-			mySolver.PhysicalPropertyPackage = this.pIPPP;
+			mySolver.PhysicalPropertyPackage = this.physicalPropertyPackage;
 			mySolver.Accuracy = this.RequiredAccuracy;
 
 			double myDiameter = this.Ports[0].Diameter.Value;

@@ -161,7 +161,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						IFlowStream stream0 = (IFlowStream)Ports[this.StartPortNo].Stream.Clone();
 						double area = HTFSMethodLib.HTFSUtility.FlowArea(Math.Min(Ports[0].Diameter.Value, Ports[1].Diameter.Value));
 						if (this.checkChoking)
-							this.IsChoked = FluidFlow.PipeFlowFunctions.isExcessSpeedOfSound(this.pIPPP, stream0, area);
+							this.IsChoked = FluidFlow.PipeFlowFunctions.isExcessSpeedOfSound(this.physicalPropertyPackage, stream0, area);
 						if (!this.IsChoked)
 						{
 							if (this.methodType == MethodType.StaticPressureMethod)
@@ -184,7 +184,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 							if (this.StepwiseFactor > 0)
 							{								
 								FluidFlow.PipeFlowFunctions.getChokingCondition(
-									pIPPP, this.Ports[1].Stream, 
+									physicalPropertyPackage, this.Ports[1].Stream, 
 									this.Ports[0].Stream, 
 									this.Ports[0].Diameter.Value, 
 									this.getMinimumDiameter(), (int)this.methodType,
@@ -286,7 +286,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		{
 			FluidFlow.PipeFlowPressureSolver mySolver = new FluidFlow.PipeFlowPressureSolverLengthMethod();
 			mySolver.HeatFlux = 0.0;
-			mySolver.PhysicalPropertyPackage = this.pIPPP;
+			mySolver.PhysicalPropertyPackage = this.physicalPropertyPackage;
 			mySolver.Accuracy = this.RequiredAccuracy;
 			mySolver.SetGeometricalParameters(this.UpstreamPipeDiameter, this.DownstreamPipeDiameter, 0.0);
 			if (lMethod == MethodType.CraneMethod)
@@ -315,7 +315,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			FluidFlow.CompressibleHTFSPressureSolver mySolver =
 				new FluidFlow.CompressibleHTFSPressureSolver();
 			mySolver.HeatFlux = 0.0;
-			mySolver.PhysicalPropertyPackage = this.pIPPP;
+			mySolver.PhysicalPropertyPackage = this.physicalPropertyPackage;
 			mySolver.Accuracy = this.RequiredAccuracy;
 			mySolver.SetGeometricalParameters(this.UpstreamPipeDiameter, 
 				this.DownstreamPipeDiameter, 0.0);
@@ -455,7 +455,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					this.DPa = PropertyUtilities.RealValue.FEMPTY;
 					break;
 				}
-				this.pIPPP.ReflashStreamWithSameComposition(outStream,
+				this.physicalPropertyPackage.ReflashStreamWithSameComposition(outStream,
 					PropertyUtilities.FlashType.TPFlash, pOut, hOut);
 				if (methodType == MethodType.CraneMethod)
 					dOut = CraneMethodLib.Crane.

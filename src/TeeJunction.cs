@@ -242,7 +242,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					uPressure = kPressure + uPessureDrop - kPessureDrop;
 					uEnthalpy = kEnthalpy - momentum; 
 
-					pIPPP.ReflashStreamWithSameComposition(uStream, FlashType.TemperatureAndPressure, uPressure, uEnthalpy);
+					physicalPropertyPackage.ReflashStreamWithSameComposition(uStream, FlashType.TemperatureAndPressure, uPressure, uEnthalpy);
 					newDensity = Crane.CalculateHomogeneousEquivalentDensity(uStream);
 					kPessureDrop = 0.5 * unknowMassFlux * unknowMassFlux / newDensity;
 					densityChange = Math.Abs(newDensity - outDensity);
@@ -472,14 +472,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					InletDiameter = getBodyDiameter();
 
 					//do the swage first:
-					var swageTup = this.SwageCalculation(InletStream, InletDiameter, InletStreamOriginal, portKnown.Diameter.Value, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
-					if (swageTup.Item1)
+					var swageResult = this.SwageCalculation(InletStream, InletDiameter, InletStreamOriginal, portKnown.Diameter.Value, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
+					if (swageResult.IsReducerSolved)
 					{
 						double dp = InletStream.GetPhaseByID(0).Pressure.Value - InletStreamOriginal.GetPhaseByID(0).Pressure.Value;
 						result = result + (dp * stepFraction);
-						DPf += swageTup.Item2;
-						DPa += swageTup.Item3;
-						DPz += swageTup.Item4;
+						DPf += swageResult.SwageDpf;
+						DPa += swageResult.SwageDpa;
+						DPz += swageResult.SwageDpz;
 					}
 				}
 
@@ -498,25 +498,25 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						}
 					}
 
-					var teeTup = this.TeeCalculation(initPortIndex, tempStream, tempDia, finalPortIndex, InletStream, InletDiameter, stepFraction);
-					if (teeTup.Item1)
+					var teeResult = this.TeeCalculation(initPortIndex, tempStream, tempDia, finalPortIndex, InletStream, InletDiameter, stepFraction);
+					if (teeResult.IsTeeSolved)
 					{
 						double dp = tempStream.GetPhaseByID(0).Pressure.Value - InletStream.GetPhaseByID(0).Pressure.Value;
 						result = result + (dp * stepFraction);
-						DPf += teeTup.Item2;
-						DPa += teeTup.Item3;
-						DPz += teeTup.Item4;
+						DPf += teeResult.TeeDpf;
+						DPa += teeResult.TeeDpa;
+						DPz += teeResult.TeeDpz;
 
 						IFlowStream PortKnown = portUnknown.Stream;
-						var swageTup = this.SwageCalculation(PortKnown, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
+						var swageResult = this.SwageCalculation(PortKnown, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
 
-						if (swageTup.Item1)
+						if (swageResult.IsReducerSolved)
 						{
 							double dp2 = PortKnown.GetPhaseByID(0).Pressure.Value - tempStream.GetPhaseByID(0).Pressure.Value;
 							result = result + (dp2 * stepFraction);
-							DPf += swageTup.Item2;
-							DPa += swageTup.Item3;
-							DPz += swageTup.Item4;
+							DPf += swageResult.SwageDpf;
+							DPa += swageResult.SwageDpa;
+							DPz += swageResult.SwageDpz;
 						}
 					}
 
@@ -524,15 +524,15 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				else
 				{
 					// if no need to swage:
-					var teeTup = this.TeeCalculation(initPortIndex, portUnknown.Stream, portUnknown.Diameter.Value, finalPortIndex, InletStream, InletDiameter, stepFraction);
+					var teeResult = this.TeeCalculation(initPortIndex, portUnknown.Stream, portUnknown.Diameter.Value, finalPortIndex, InletStream, InletDiameter, stepFraction);
 
-					if (teeTup.Item1)
+					if (teeResult.IsTeeSolved)
 					{
 						double dp = portUnknown.Stream.GetPhaseByID(0).Pressure.Value - InletStream.GetPhaseByID(0).Pressure.Value;
 						result = result + (dp * stepFraction);
-						DPf += teeTup.Item2;
-						DPa += teeTup.Item3;
-						DPz += teeTup.Item4;
+						DPf += teeResult.TeeDpf;
+						DPa += teeResult.TeeDpa;
+						DPz += teeResult.TeeDpz;
 						
 
 					}
@@ -541,7 +541,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				if (checkChoking)
 				{
-					this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(this.pIPPP,portUnknown.Stream,unknownArea);
+					this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(this.physicalPropertyPackage,portUnknown.Stream,unknownArea);
 				}
 				if (this.IsChoked)
 				{
@@ -785,14 +785,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					InletDiameter = getBodyDiameter();
 
 					//do the swage first:
-					var swageTup = this.SwageCalculation(InletStream, InletDiameter, InletStreamOriginal, portKnown.Diameter.Value, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
-					if (swageTup.Item1)
+					var swageResult = this.SwageCalculation(InletStream, InletDiameter, InletStreamOriginal, portKnown.Diameter.Value, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
+					if (swageResult.IsReducerSolved)
 					{
 						double dp = InletStream.GetPhaseByID(0).Pressure.Value - InletStreamOriginal.GetPhaseByID(0).Pressure.Value;
 						result = result + (dp * stepFraction);
-						DPf += swageTup.Item2;
-						DPa += swageTup.Item3;
-						DPz += swageTup.Item4;
+						DPf += swageResult.SwageDpf;
+						DPa += swageResult.SwageDpa;
+						DPz += swageResult.SwageDpz;
 					}
 				}
 
@@ -809,24 +809,24 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 							tempDia = getPartialBodyDiameter(initPortIndex);
 						}
 					}
-					var teeTup = this.TeeCalculation(initPortIndex, tempStream, tempDia, finalPortIndex, InletStream, InletDiameter, stepFraction);
-					if (teeTup.Item1)
+					var teeResult = this.TeeCalculation(initPortIndex, tempStream, tempDia, finalPortIndex, InletStream, InletDiameter, stepFraction);
+					if (teeResult.IsTeeSolved)
 					{
 						double dp = tempStream.GetPhaseByID(0).Pressure.Value - InletStream.GetPhaseByID(0).Pressure.Value;
 						result = result + (dp * stepFraction);
-						DPf += teeTup.Item2;
-						DPa += teeTup.Item3;
-						DPz += teeTup.Item4;
+						DPf += teeResult.TeeDpf;
+						DPa += teeResult.TeeDpa;
+						DPz += teeResult.TeeDpz;
 						IFlowStream PortKnown = portUnknown.Stream;
-						var swageTup = this.SwageCalculation(PortKnown, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
+						var swageResult = this.SwageCalculation(PortKnown, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
 
-						if (swageTup.Item1)
+						if (swageResult.IsReducerSolved)
 						{
 							double dp2 = PortKnown.GetPhaseByID(0).Pressure.Value - tempStream.GetPhaseByID(0).Pressure.Value;
 							result = result + (dp2 * stepFraction);
-							DPf += swageTup.Item2;
-							DPa += swageTup.Item3;
-							DPz += swageTup.Item4;
+							DPf += swageResult.SwageDpf;
+							DPa += swageResult.SwageDpa;
+							DPz += swageResult.SwageDpz;
 						}
 					}
 
@@ -834,22 +834,22 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				else
 				{
 					// if no need to swage:
-					var teeTup = this.TeeCalculation(initPortIndex, portUnknown.Stream, portUnknown.Diameter.Value, finalPortIndex, InletStream, InletDiameter, stepFraction);
+					var teeResult = this.TeeCalculation(initPortIndex, portUnknown.Stream, portUnknown.Diameter.Value, finalPortIndex, InletStream, InletDiameter, stepFraction);
 
-					if (teeTup.Item1)
+					if (teeResult.IsTeeSolved)
 					{
 						double dp = portUnknown.Stream.GetPhaseByID(0).Pressure.Value - InletStream.GetPhaseByID(0).Pressure.Value;
 						result = result + (dp * stepFraction);
-						DPf += teeTup.Item2;
-						DPa += teeTup.Item3;
-						DPz += teeTup.Item4;
+						DPf += teeResult.TeeDpf;
+						DPa += teeResult.TeeDpa;
+						DPz += teeResult.TeeDpz;
 					}
 				}
 				unknownArea = HTFSUtility.FlowArea(portUnknown.Diameter.Value);
 
 				if (checkChoking)
 				{
-					this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(this.pIPPP, portUnknown.Stream, unknownArea);
+					this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(this.physicalPropertyPackage, portUnknown.Stream, unknownArea);
 				}
 				if (this.IsChoked)
 				{
@@ -874,7 +874,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		}
 
 
-		internal (bool, double, double, double) TeeCalculation(int iTargetPort, IFlowStream targetStream, double targetDiam, int iSourcePort, IFlowStream sourceStream, double sourceDiam, double stepFactor)
+		internal (bool IsTeeSolved, double TeeDpf, double TeeDpa, double TeeDpz) TeeCalculation(int iTargetPort, IFlowStream targetStream, double targetDiam, int iSourcePort, IFlowStream sourceStream, double sourceDiam, double stepFactor)
 		{
 			double result = 0.0;
 			bool PropCalcResult = false;
@@ -982,7 +982,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			{
 				pfsolver.Correlation = correlation;
 				pfsolver.HeatFlux = 0.0;
-				pfsolver.PhysicalPropertyPackage = this.pIPPP;
+				pfsolver.PhysicalPropertyPackage = this.physicalPropertyPackage;
 				pfsolver.Accuracy = this.RequiredAccuracy;
 				pfsolver.SetGeometricalParameters(diamIn, diamOut, 0.0);
 				pfsolver.MomentumEnergyDelegate = new CalculateMomentumEnergyDelegate(HTFSUtility.MomentumEnergy);

@@ -69,7 +69,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 {
                     if (stream.NumberOfPhases != 1 || stream.GetPhaseByID(1).PhaseType == PhaseType.Vapour)
                     {
-                        isUpstreamCMExist = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, pIPPP, minPortDiam, ref vch, ref mcn);     // p90, Idelchik
+                        isUpstreamCMExist = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, physicalPropertyPackage, minPortDiam, ref vch, ref mcn);     // p90, Idelchik
 
                         if (mcn == RealValue.FEMPTY)
                         {
@@ -108,10 +108,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             {
                                 double pcp = vcp * stream.GetPhaseByID(0).Pressure.Value;
                                 IFlowStream streamAtThroat = (IFlowStream)stream.Clone();
-                                pIPPP.ReflashStreamWithSameComposition(streamAtThroat, FlashType.PS, pcp, stream.GetPhaseByID(1).Entropy.Value);
+                                physicalPropertyPackage.ReflashStreamWithSameComposition(streamAtThroat, FlashType.PS, pcp, stream.GetPhaseByID(1).Entropy.Value);
 
                                 double area = HTFSUtility.FlowArea(throatDiam);
-                                IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, streamAtThroat, area);
+                                IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, streamAtThroat, area);
 
                                 if (!IsChoked)
                                 {
@@ -132,7 +132,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                     }
                                     else
                                     {
-                                        pc = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(streamAtThroat, pIPPP, mcp, minPortDiam);
+                                        pc = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(streamAtThroat, physicalPropertyPackage, mcp, minPortDiam);
                                     }
                                     DP = stream.GetPhaseByID(0).Pressure.Value - pcp +(pcp-pc);    
                                 }
@@ -180,7 +180,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 densityIn = BelneLia.Hydraulics.CraneMethodLib.Crane.CalculateHomogeneousEquivalentDensity(streamIn);
             }
-            pIPPP.ReflashStreamWithSameComposition(streamOut, FlashType.PH, pressureOut, enthalpyOut);
+            physicalPropertyPackage.ReflashStreamWithSameComposition(streamOut, FlashType.PH, pressureOut, enthalpyOut);
 
              if (methodType == MethodType.HTFSMethod)
             {
@@ -289,7 +289,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 if (checkChoking)
                 {
-                    this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, stream0, area);
+                    this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, stream0, area);
                 }
 
 
@@ -317,7 +317,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         chokedLocation = ChokedLocationEnum.Throat;
                         if (StepwiseFactor > 0)
                         {
-                            PipeFlowFunctions.getChokingUpstreamCondition(pIPPP, Ports[1].Stream, Ports[0].Stream,
+                            PipeFlowFunctions.getChokingUpstreamCondition(physicalPropertyPackage, Ports[1].Stream, Ports[0].Stream,
                                 Ports[0].Diameter.Value, getMinimumDiameter(), (int)methodType, requiredAccuracy);
 
                             LogMessage(MessageLogType.Error, Resources.FlowChokedUpstreamEstimated);

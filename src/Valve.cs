@@ -148,7 +148,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 new PipeFlowPressureSolverLengthMethod();
 
             pfps.HeatFlux = 0;
-            pfps.PhysicalPropertyPackage = pIPPP;
+            pfps.PhysicalPropertyPackage = physicalPropertyPackage;
 
             pfps.Accuracy = RequiredAccuracy;
             pfps.SetGeometricalParameters(PipeDiameter, PipeDiameter, 0);
@@ -188,7 +188,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 if (checkChoking)
                 {		// implicit ideal gas assumption. Chisholm p124
-                    isChoking = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, stream, throatArea);
+                    isChoking = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, stream, throatArea);
                 }
 
                 if (!isChoking)
@@ -204,7 +204,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 double vch = 0, mcn = 0; //OK to use this variable instead of mean=critical point in the contraction
 
-                HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, pIPPP, bratio, ref vch, ref mcn);
+                HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, physicalPropertyPackage, bratio, ref vch, ref mcn);
 
                 if(mcn == RealValue.FEMPTY)
                 {
@@ -445,7 +445,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                 if (checkChoking && StepwiseFactor < 0)
                 {
-                    this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, stream0, area * cc);
+                    this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, stream0, area * cc);
                 }
 
                 
@@ -469,7 +469,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     if (checkChoking && StepwiseFactor > 0)
                     {
                         IFlowStream stream1 = (IFlowStream)Ports[EndPortNo].Stream.Clone();
-                        this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(pIPPP, stream1, area * cc);
+                        this.IsChoked = PipeFlowFunctions.isExcessSpeedOfSound(physicalPropertyPackage, stream1, area * cc);
                     }
 
                     if (IsChoked)
@@ -477,7 +477,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         chokedLocation = ChokedLocationEnum.Throat;
                         if (StepwiseFactor > 0)
                         {
-                            PipeFlowFunctions.getChokingCondition(pIPPP, Ports[1].Stream, Ports[0].Stream,
+                            PipeFlowFunctions.getChokingCondition(physicalPropertyPackage, Ports[1].Stream, Ports[0].Stream,
                                 Ports[0].Diameter.Value, getMinimumDiameter(), (int)methodType,
                                 requiredAccuracy, StepwiseFactor);
 
