@@ -196,10 +196,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             if (!this.IsChoked)
             {
                 double originalTotalP = HTFSUtility.CalculateStagnationPressure(stream, massFlux);
-                bool bNoFulid = false;
-                if (stream.NumberOfPhases == 1 && stream.GetPhaseByID(1).PhaseType == PhaseType.Fulid)
+                bool isSinglePhaseLiquid = false;
+                if (stream.NumberOfPhases == 1 && stream.GetPhaseByID(1).PhaseType == PhaseType.Liquid)
                 {
-                    bNoFulid = true;
+                    isSinglePhaseLiquid = true;
                 }
                 rho = this.getDensity(stream);
                 this.K = this.getKFactor(stream, chokedMass);
@@ -238,7 +238,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     {
                         this.IsChoked = true;
                     }
-                    else if (massFlux > (0.75 * criticalMassFlux) && !bNoFulid) // gas phase test
+                    else if (massFlux > (0.75 * criticalMassFlux) && !isSinglePhaseLiquid) // gas phase test
                     {
                         double pressureRatioThroatToUpstream = 0.0;
                         if (stream.NumberOfPhases < 2)

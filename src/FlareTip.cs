@@ -138,9 +138,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						}
 						else
 						{
-							string lsMess = AHResources.Resources.PleaseSetDiam;					
-							LogMessage(MessageLogType.Error, lsMess);
-							throw new Exception(lsMess);
+							string message = AHResources.Resources.PleaseSetDiam;					
+							LogMessage(MessageLogType.Error, message);
+							throw new Exception(message);
 						}
 					}
 					else
@@ -158,12 +158,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			
 				if(countInPorts < 1 || countOutPorts < 1)
 				{
-					string lsMess = AHResources.Resources.Need1In1Out;				
-					LogMessage(MessageLogType.Error, lsMess);
+					string message = AHResources.Resources.Need1In1Out;				
+					LogMessage(MessageLogType.Error, message);
 					
 					if(task == TaskType.Design)
 					{
-						throw new Exception(lsMess);
+						throw new Exception(message);
 					}
 				}
 				boolGeometry = true;

@@ -397,7 +397,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         public virtual double CalculateMassFlowrate()
         {
             const double multiplier = 5;
-            double aMIn = 0;
+            double massFlowrate = 0;
             double error;
             double upperValue;
             double lowerValue;
@@ -417,7 +417,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 case BoundaryConditionType.OutletBC:
                 case BoundaryConditionType.InletBC:
-                    aMIn = getInitialMassFlowrate(Ports[StartPortNo]);
+                    massFlowrate = getInitialMassFlowrate(Ports[StartPortNo]);
                     break;
                 case BoundaryConditionType.PartialBC:
                     if (task == TaskType.Design)
@@ -435,17 +435,17 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             }
 
             error = 100;
-            upperValue = multiplier * aMIn;
+            upperValue = multiplier * massFlowrate;
             lowerValue = 0;
-            testMaxMass = 1000 * aMIn;
-            while (error > requiredAccuracy && (upperValue - lowerValue) / aMIn >= 0.2 * requiredAccuracy)
+            testMaxMass = 1000 * massFlowrate;
+            while (error > requiredAccuracy && (upperValue - lowerValue) / massFlowrate >= 0.2 * requiredAccuracy)
             {
                 // Calculate Pressure Drop
                 double testValue = CalculatePressureDrop();
                 error = Math.Abs(1 - testValue / DP);
                 if (IsChoked)
                 {
-                    testMaxMass = aMIn;
+                    testMaxMass = massFlowrate;
                     if (Math.Abs(testValue) < Math.Abs(DP))
                     {
                         if (task == TaskType.Design)
@@ -463,24 +463,24 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 {
                     if (Math.Abs(testValue) > Math.Abs(DP) || IsChoked)
                     {
-                        upperValue = aMIn;
-                        aMIn = 0.5 * (upperValue + lowerValue);
+                        upperValue = massFlowrate;
+                        massFlowrate = 0.5 * (upperValue + lowerValue);
                         IsChoked = false;
                     }
                     else
                     {
-                        lowerValue = aMIn;
+                        lowerValue = massFlowrate;
                         // the top reached below the answer is raised to the ceiling
-                        if ((upperValue - lowerValue) / aMIn < 0.2 * requiredAccuracy)
+                        if ((upperValue - lowerValue) / massFlowrate < 0.2 * requiredAccuracy)
                             upperValue = testMaxMass;
-                        double sizingDisplacement = Math.Min(0.25 * aMIn,
-                                                 Math.Min(0.5 * Math.Abs(upperValue - aMIn),
-                                                 0.5 * Math.Abs(testMaxMass - aMIn)));
-                        aMIn += sizingDisplacement;
+                        double sizingDisplacement = Math.Min(0.25 * massFlowrate,
+                                                 Math.Min(0.5 * Math.Abs(upperValue - massFlowrate),
+                                                 0.5 * Math.Abs(testMaxMass - massFlowrate)));
+                        massFlowrate += sizingDisplacement;
                     }
                 }
                 //Assume that inlet flowrate is equal to outlet flowrate
-                Ports[0].Stream.MassFlowrate.Value = Ports[1].Stream.MassFlowrate.Value = aMIn;
+                Ports[0].Stream.MassFlowrate.Value = Ports[1].Stream.MassFlowrate.Value = massFlowrate;
             }
             // the ceiling reached below the input pressure drop
             if (error > requiredAccuracy)
@@ -493,8 +493,8 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 return -1;
             }
 
-            updateOtherPort(CalculatedResult.MassFlowrate, aMIn);
-            return aMIn;
+            updateOtherPort(CalculatedResult.MassFlowrate, massFlowrate);
+            return massFlowrate;
         }
 
         // This function is to calculate the dimension factor of the subject pipe fitting.
@@ -863,7 +863,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 if (PDMethod == null)
                 {
-                    return OurGetPressureDifference(PortIndex1, PortIndex2);
+                    return CalculatePressureDifference(PortIndex1, PortIndex2);
                 }
                 else
                 {
@@ -878,7 +878,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
         //This function gets the pressure difference of two ports of the fitting, PortIndexV and PortIndexH ,
         //by calculating their pressure differnce
-        protected virtual double OurGetPressureDifference(int PortIndex1, int PortIndex2)
+        protected virtual double CalculatePressureDifference(int PortIndex1, int PortIndex2)
         {
             double dp = RealValue.FEMPTY;
             try
@@ -907,7 +907,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             }
             catch (Exception ex)
             {
-                throw new Exception(string.Format(Resources.MethodFailed, "PipeFitting.OurGetPressureDifference"), ex);
+                throw new Exception(string.Format(Resources.MethodFailed, "PipeFitting.CalculatePressureDifference"), ex);
             }
         }
 

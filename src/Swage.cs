@@ -228,8 +228,8 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			try
 			{
 				double retval = RealValue.FEMPTY;
-				bool b00 = this.methodType == MethodType.CraneMethod && this.CompressibleTransitionFactor == 0.0;
-				if (!b00)
+				bool isAlwaysCompressible = this.methodType == MethodType.CraneMethod && this.CompressibleTransitionFactor == 0.0;
+				if (!isAlwaysCompressible)
 				{
 					FluidFlow.PipeFlowPressureSolver mySolver =
 						this.CreateIncompressibleSolver(this.methodType, stream);
@@ -251,12 +251,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					} //end of if (solver != null)
 				}
 
-				bool b01 = this.methodType == MethodType.CraneMethod &&
+				bool hasCompressibleTransition = this.methodType == MethodType.CraneMethod &&
 					this.CompressibleTransitionFactor > 0 && this.CompressibleTransitionFactor < 1;
 
 				double P0 = stream.GetPhaseByID(0).Pressure.Value;
-				if (b00 ||
-					(b01 && Math.Abs(retval / P0) >= this.CompressibleTransitionFactor))
+				if (isAlwaysCompressible ||
+					(hasCompressibleTransition && Math.Abs(retval / P0) >= this.CompressibleTransitionFactor))
 				{
 					IFlowStream outStream = (IFlowStream)stream.Clone();
 					if (this.CompressiblePressureCalculation(outStream, stream, 1.0,

@@ -169,9 +169,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				    isYJunction = true;
 					if (Ports[2].Type == Ports[0].Type)
 					{
-                        string yStr = AHResources.Resources.PortsAllSameType;
-						LogMessage(MessageLogType.LogOperError, yStr);
-						throw new Exception(yStr);	
+                        string message = AHResources.Resources.PortsAllSameType;
+						LogMessage(MessageLogType.LogOperError, message);
+						throw new Exception(message);	
 					}
 					if (Ports[2].Type == PortType.In)
 					{
@@ -382,9 +382,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					}
 					else
 					{
-                        string yStr = AHResources.Resources.PipeDiamNeeded;
-						LogMessage(MessageLogType.LogOperError, yStr);
-						throw new Exception(yStr);	
+                        string message = AHResources.Resources.PipeDiamNeeded;
+						LogMessage(MessageLogType.LogOperError, message);
+						throw new Exception(message);	
 					}
 				}
 				if (Ports[i].Type == PortType.In)
@@ -398,11 +398,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			}
 			if (inlets < 1 || outlets < 1)
 			{
-                string yStr = AHResources.Resources.Need1In1OutPort;
-				LogMessage(MessageLogType.LogOperError, yStr);
+                string message = AHResources.Resources.Need1In1OutPort;
+				LogMessage(MessageLogType.LogOperError, message);
 				if (task == TaskType.Design)
 				{
-					throw new Exception(yStr);					
+					throw new Exception(message);					
 				}
 			}
 			return result;
@@ -430,11 +430,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				if (Ports[unknownPort].Type == Ports[knownPort].Type)
 				{
-                    string yStr = AHResources.Resources.UndefDPCalcs;
-					LogMessage(MessageLogType.LogError, yStr);
+                    string message = AHResources.Resources.UndefDPCalcs;
+					LogMessage(MessageLogType.LogError, message);
 					if (task == TaskType.Design)
 					{
-						throw new Exception(yStr);	
+						throw new Exception(message);	
 					}
 					return result;
 				}
@@ -566,7 +566,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		public override double CalculatePressureDrop()
 		{
 			double dp = 0;
-			string yStr;
+			string message;
 			bool setTeeTypeState = false;
 			try
 			{
@@ -603,14 +603,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				if (portsState == 3)
 				{
-					yStr = AHResources.Resources.SetPortStateParams;
-					LogMessage(MessageLogType.LogOperError, yStr);
-					throw new Exception(yStr);	
+					message = AHResources.Resources.SetPortStateParams;
+					LogMessage(MessageLogType.LogOperError, message);
+					throw new Exception(message);	
 				}
 				else if (portsState == 0)
 				{
-					yStr = AHResources.Resources.AllPortsSet;
-					LogMessage(MessageLogType.LogInfo, yStr);
+					message = AHResources.Resources.AllPortsSet;
+					LogMessage(MessageLogType.LogInfo, message);
 					return ((double)0);
 				}
 				//the magic bit
@@ -627,24 +627,24 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						//main-main
 						if (!hasSet[Port2])
 						{
-							dp = OurGetPressureDifference(Port3, Port2);
+							dp = CalculatePressureDifference(Port3, Port2);
 						}
 						//main-branch
 						if (!hasSet[2])
 						{
-							dp = OurGetPressureDifference(Port3, 2);
+							dp = CalculatePressureDifference(Port3, 2);
 						}
 					}
 					else
 					{
 						if (hasSet[Port2])
 						{
-							dp = OurGetPressureDifference(Port3, Port2);
+							dp = CalculatePressureDifference(Port3, Port2);
 						}
 
 						if (hasSet[2])
 						{
-							dp = OurGetPressureDifference(Port3, 2);
+							dp = CalculatePressureDifference(Port3, 2);
 						}
 					}
 
@@ -660,22 +660,22 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					{
 						if (!hasSet[0])
 						{
-							dp = OurGetPressureDifference(2, 0);
+							dp = CalculatePressureDifference(2, 0);
 						}
 						if (!hasSet[1])
 						{
-							dp = OurGetPressureDifference(2, 1);
+							dp = CalculatePressureDifference(2, 1);
 						}
 					}
 					else
 					{
 						if (hasSet[0])
 						{							
-							dp = OurGetPressureDifference(2, 0);
+							dp = CalculatePressureDifference(2, 0);
 						}
 						if (hasSet[1])
 						{
-							dp = OurGetPressureDifference(2, 1);
+							dp = CalculatePressureDifference(2, 1);
 						}
 					}
 
@@ -693,10 +693,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 		}
 
-		protected override double OurGetPressureDifference(int PortIndex1, int PortIndex2)
+		protected override double CalculatePressureDifference(int PortIndex1, int PortIndex2)
 		{
 			double result = -32767.0;
-			string yStr;
+			string message;
 			try
 			{ 
 				if (PortIndex1 == PortIndex2)
@@ -708,15 +708,15 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				if (!CheckGeometry())
 				{
-					yStr = AHResources.Resources.IncorrectGeometryAbort;
-					LogMessage(MessageLogType.LogOperError, yStr);
-					throw new Exception(yStr);	
+					message = AHResources.Resources.IncorrectGeometryAbort;
+					LogMessage(MessageLogType.LogOperError, message);
+					throw new Exception(message);	
 				}
 				if (!CheckPortState(PortIndex1, out knownPort) && !CheckPortState(PortIndex2, out knownPort2))
 				{
-					yStr = AHResources.Resources.BothPortsNotSetAbort;
-					LogMessage(MessageLogType.LogOperError, yStr);
-					throw new Exception(yStr);	
+					message = AHResources.Resources.BothPortsNotSetAbort;
+					LogMessage(MessageLogType.LogOperError, message);
+					throw new Exception(message);	
 				}
 				if (teeType == TeeType.None)
 				{
@@ -725,11 +725,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				if (Ports[PortIndex1].Type == Ports[PortIndex2].Type)
 				{
-                    yStr = AHResources.Resources.UndefDPCalcs;
-					LogMessage(MessageLogType.LogError, yStr);
+                    message = AHResources.Resources.UndefDPCalcs;
+					LogMessage(MessageLogType.LogError, message);
 					if (task == TaskType.Design)
 					{
-						throw new Exception(yStr);	
+						throw new Exception(message);	
 					}
 					return result;
 				}
@@ -868,7 +868,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 			catch (Exception ex)
 			{
-                throw new Exception(String.Format(AHResources.Resources.MethodFailed, "TeeJunction.OurGetPressureDifference"), ex);
+                throw new Exception(String.Format(AHResources.Resources.MethodFailed, "TeeJunction.CalculatePressureDifference"), ex);
 			}
 			return result;
 		}

@@ -3,7 +3,7 @@ using System.Collections.ObjectModel;
 namespace BelneLia.Hydraulics.PropertyUtilities
 {
     /// <summary>
-    /// The type of a phase. Vapor and VaporOrGas name the vapour; Fulid names the liquid.
+    /// The type of a phase. Vapor and VaporOrGas name the vapour.
     /// </summary>
     public enum PhaseType
     {
@@ -12,8 +12,7 @@ namespace BelneLia.Hydraulics.PropertyUtilities
         Aqueous = 2,
         Solid = 3,
         Vapor = Vapour,
-        VaporOrGas = Vapour,
-        Fulid = Liquid
+        VaporOrGas = Vapour
     }
 
     /// <summary>
