@@ -220,7 +220,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 pipeFlow = new PipeFlowPressureSolverPressureMethod();
 
                 pipeFlow.MomentumEnergyDelegate = new CalculateMomentumEnergyDelegate(HTFSMethodLib.HTFSUtility.MomentumEnergy);
-                pipeFlow.GradientEstimate = GradientEstimateMethod.HomogeneousDensity;
+                pipeFlow.GradientEstimate = GradientEstimateMethod.Average;
 
             }
             else
@@ -228,9 +228,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 pipeFlow = new PipeFlowPressureSolverLengthMethod();
 
                 if (StepwiseFactor == 1)
-                    pipeFlow.GradientEstimate = (GradientEstimateMethod.Liquid);
+                    pipeFlow.GradientEstimate = GradientEstimateMethod.Average;
                 else
-                    pipeFlow.GradientEstimate = (GradientEstimateMethod.HTFSGasFraction); ;
+                    pipeFlow.GradientEstimate = GradientEstimateMethod.Average;
             }
 
 

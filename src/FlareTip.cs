@@ -305,7 +305,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 			solver.SetGeometricalParameters(TipDiameter, 1000.0 * TipDiameter, 0);
 
-			solver.GradientEstimate = GradientEstimateMethod.Enumerated;
+			solver.GradientEstimate = GradientEstimateMethod.Average;
 			// Create a correlation manager, set it into the solver
 			solver.Correlation = CreateCorrelation(lMethod, stream);
 			if(lMethod == MethodType.StaticFrictionFactorMethod

@@ -282,11 +282,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             lpSolver.IncludeMomentumEnergy = IncludeKineticEnergy;
             if (StepwiseFactor == 1)
             {
-                lpSolver.GradientEstimate = GradientEstimateMethod.StartEndIteration;
+                lpSolver.GradientEstimate = GradientEstimateMethod.Iterated;
             }
             else
             {
-                lpSolver.GradientEstimate = GradientEstimateMethod.Fast;
+                lpSolver.GradientEstimate = GradientEstimateMethod.Inlet;
             }
             lpSolver.RatedFlowRatio = RatedFlowRatio;            
             lpSolver.Correlation = CreateCorrelation(lMethod, stream);

@@ -613,7 +613,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             solver.SetGeometricalParameters(diameter, diameter, this.Angle);
             solver.IncludeMomentumEnergy = this.IncludeKineticEnergy;
             solver.StaticHeadMethod = this.StaticHeadMethod;
-            solver.GradientEstimate = GradientEstimateMethod.TwoStep;
+            solver.GradientEstimate = GradientEstimateMethod.Average;
             solver.IncludeAccelerationPressureDrop = this.AccelerationMethod;
             solver.CalculateEnthalpyChange = false;
 

@@ -268,9 +268,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			mySolver = new FluidFlow.PipeFlowPressureSolverLengthMethod();
 
 			if (this.StepwiseFactor == 1)
-				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Upstream;
+				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Inlet;
 			else
-				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Downstream;
+				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Outlet;
 
 			mySolver.HeatFlux = 0.0;
 			mySolver.PhysicalPropertyPackage = this.physicalPropertyPackage;

@@ -296,9 +296,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			}
 			mySolver.IncludeMomentumEnergy = this.IncludeKineticEnergy;
 			if (this.StepwiseFactor == 1)
-				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Upstream;
+				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Inlet;
 			else
-				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Downstream;
+				mySolver.GradientEstimate = FluidFlow.GradientEstimateMethod.Outlet;
 			mySolver.RatedFlowRatio = this.RatedFlowRatio;
 			mySolver.Correlation = this.CreateCorrelation(lMethod, stream);
 			if (this.LogMessages is PropertyUtilities.MessageLogger)

@@ -988,7 +988,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				pfsolver.MomentumEnergyDelegate = new CalculateMomentumEnergyDelegate(HTFSUtility.MomentumEnergy);
 				pfsolver.IncludeMomentumEnergy = false;
 				// Set solver
-				pfsolver.GradientEstimate = GradientEstimateMethod.InitialPressureMethod;
+				pfsolver.GradientEstimate = GradientEstimateMethod.Iterated;
 				pfsolver.RatedFlowRatio = RatedFlowRatio;
 				PropCalcResult = pfsolver.CalculateUnknownStream(targetStream, sourceStream, 1.0, stepFactor, this.FlowDirectionFactor);
 				if (PropCalcResult)

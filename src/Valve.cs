@@ -162,11 +162,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             if (StepwiseFactor == 1)
             {
-                pfps.GradientEstimate = GradientEstimateMethod.StandardEstimate;
+                pfps.GradientEstimate = GradientEstimateMethod.Average;
             }
             else
             {
-                pfps.GradientEstimate = GradientEstimateMethod.Count_Based;
+                pfps.GradientEstimate = GradientEstimateMethod.Average;
             }
 
             pfps.Correlation = CreateCorrelation(lMethod, stream);

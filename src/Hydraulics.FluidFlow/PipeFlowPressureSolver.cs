@@ -9,26 +9,14 @@ namespace BelneLia.Hydraulics.FluidFlow
 {
     /// <summary>
     /// Where the solver evaluates the stream state for the gradient: at the inlet, at the outlet,
-    /// averaged over both ends, or iterated until the ends agree. The other names map to one of these.
+    /// averaged over both ends, or iterated until the ends agree.
     /// </summary>
     public enum GradientEstimateMethod
     {
         Inlet = 0,
         Outlet = 1,
         Average = 2,
-        Iterated = 3,
-        Upstream = Inlet,
-        Fast = Inlet,
-        Downstream = Outlet,
-        StandardEstimate = Average,
-        TwoStep = Average,
-        HomogeneousDensity = Average,
-        HTFSGasFraction = Average,
-        Liquid = Average,
-        Enumerated = Average,
-        Count_Based = Average,
-        StartEndIteration = Iterated,
-        InitialPressureMethod = Iterated
+        Iterated = 3
     }
     /// <summary>Kinetic energy per unit mass of a stream at a mass flux, J/kg.</summary>
     public delegate double CalculateMomentumEnergyDelegate(IFlowStream stream, double massFlux);
