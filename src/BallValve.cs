@@ -5,6 +5,7 @@ using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
 using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.HTFSMethodLib;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -100,7 +101,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
                     if (openAngle < blindAngle || openAngle > 90)
                     {
-                        LogStatus("ValveBadOpenAngleBlindRange", 500);
+                        LogStatus("ValveBadOpenAngleBlindRange", StatusType.HdrError);
                         LogMessage(MessageLogType.Critical, Resources.OpeningAngleNotBetweenBlindAnd90);
                         throw new Exception(Resources.OpeningAngleNotBetweenBlindAnd90B);
                     }
@@ -110,7 +111,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 {
                     if (openAngle != 90)
                     {
-                        LogStatus("ValvePartiallyOpenUnsupported", 500);
+                        LogStatus("ValvePartiallyOpenUnsupported", StatusType.HdrError);
                         LogMessage(MessageLogType.Critical, Resources.PartiallyOpenedNotSupported);
                         throw new Exception(Resources.PartiallyOpenedNotSupportedBall);
                     }
@@ -121,7 +122,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             if (ok)
                 if (blindAngle < 5 || blindAngle > 45)
                 {
-                    LogStatus("ValveBadBlindAngleRange", 500);
+                    LogStatus("ValveBadBlindAngleRange", StatusType.HdrError);
                     LogMessage(MessageLogType.Critical, Resources.BlindAngleNotBetween5And45);
                     throw new Exception(Resources.BlindAngleNotBetween5And45B);
                 }

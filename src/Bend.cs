@@ -5,6 +5,7 @@ using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -121,14 +122,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             bool ok = true;
             if (radius < 0)
             {
-                LogStatus("BendNegativeRadius", 500);
+                LogStatus("BendNegativeRadius", StatusType.HdrError);
                 LogMessage(MessageLogType.Critical, Resources.NegativeRadiusWarning);
                 throw new Exception(Resources.NegativeRadiusWarningB);
             }
 
             if (angle < 0 || angle > 180)
             {
-                LogStatus("BendTooLargeAngle", 500);
+                LogStatus("BendTooLargeAngle", StatusType.HdrError);
                 LogMessage(MessageLogType.Critical, Resources.AngleAbove180Warning);
                 throw new Exception(Resources.AngleAbove180WarningB);
             }
@@ -187,7 +188,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         }
                         else
                         {
-                            LogStatus("ChokedFlowInletSpec", 500);
+                            LogStatus("ChokedFlowInletSpec", StatusType.HdrError);
                             throw new Exception(Resources.ChokedFlowInletPSpec);
                         }
                         if (task != TaskType.Design)

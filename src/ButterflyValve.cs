@@ -6,6 +6,7 @@ using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.CraneMethodLib;
 using AHResources = BelneLia.Hydraulics.AHResources;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -134,7 +135,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 if (openAngle < 10.0 || openAngle > 90.0)
                 {
-                    LogStatus("ValveBadOpenAngleRange", 500);
+                    LogStatus("ValveBadOpenAngleRange", StatusType.HdrError);
                     LogMessage(MessageLogType.CriticalError, AHResources.Resources.OpeningAngleNotBetween10And90);
                     throw (new System.Exception(AHResources.Resources.OpeningAngleNotBetween10And90B));
                 }
@@ -143,7 +144,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 if (openAngle != 90.0)
                 {
-                    LogStatus("ValvePartiallyOpenUnsupported", 500);
+                    LogStatus("ValvePartiallyOpenUnsupported", StatusType.HdrError);
                     LogMessage(MessageLogType.CriticalError, AHResources.Resources.PartiallyOpenedNotSupported);
                     throw (new System.Exception(AHResources.Resources.PartiallyOpenedNotSupportedButterfly));
                 }
@@ -153,7 +154,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 if (discToPipeDR < 0.98 || discToPipeDR > 1.0)
                 {
-                    LogStatus("ValveBadDiscPipeRatioRange", 200);
+                    LogStatus("ValveBadDiscPipeRatioRange", StatusType.Warn);
                     LogMessage(MessageLogType.CriticalError, AHResources.Resources.DiscToPipeRatioSetTo1);
                     if (task == TaskType.Design)
                         throw (new System.Exception(AHResources.Resources.InvalidDiscToPipeRatio));

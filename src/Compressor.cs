@@ -4,6 +4,7 @@ using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Components.Utilities;
 using AHResources = BelneLia.Hydraulics.AHResources;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -102,21 +103,21 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             bool failed = true;
             if (efficiency <= 0.0)
             {
-                LogStatus("CompressorNegativeEff", 500);
+                LogStatus("CompressorNegativeEff", StatusType.HdrError);
                 LogMessage(MessageLogType.CriticalError, AHResources.Resources.NegativeEffErr);
                 throw (new System.Exception(AHResources.Resources.NegativeEffErrComp));
             }
 
             if (efficiency > 100.0)
             {
-                LogStatus("CompressorTooLargeEff", 500);
+                LogStatus("CompressorTooLargeEff", StatusType.HdrError);
                 LogMessage(MessageLogType.CriticalError, AHResources.Resources.EffGreaterThan100ErrPump);
                 throw (new System.Exception(AHResources.Resources.EffGreaterThan100ErrComp));
             }
 
             if (pRatio < 0.0)
             {
-                LogStatus("CompressorNegativeRatio", 500);
+                LogStatus("CompressorNegativeRatio", StatusType.HdrError);
                 LogMessage(MessageLogType.CriticalError, AHResources.Resources.NegativePRatioErr);
                 throw (new System.Exception(AHResources.Resources.NegativePRatioErrComp));
             }

@@ -8,6 +8,7 @@ using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.PipeFittingServer;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -53,7 +54,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             bool flag = true;
             if (this.Ports[1].Diameter.Value > this.Ports[0].Diameter.Value)
             {
-                LogStatus("ContractionBadDiameters", 500);
+                LogStatus("ContractionBadDiameters", StatusType.HdrError);
                 LogMessage(MessageLogType.Error, "The outlet diameter must be smaller than the inlet diameter.");
                 throw new Exception("A contraction must have a smaller outlet diameter than inlet diameter.");
             }
@@ -106,7 +107,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
                 else
                 {
-                    LogStatus("ThrottleUnknownDiameter", 500);
+                    LogStatus("ThrottleUnknownDiameter", StatusType.HdrError);
                     LogMessage(MessageLogType.Error, AHResources.Resources.InOrOutDiamNeeded);
                     throw new Exception(AHResources.Resources.InOrOutDiamNeededContraction);
                 }

@@ -8,6 +8,7 @@ using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.PipeFittingServer;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -51,7 +52,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             bool flag = true;
             if (this.Ports[0].Diameter.Value > this.Ports[1].Diameter.Value)
             {
-                LogStatus("EnlargementBadDiameters", 500);
+                LogStatus("EnlargementBadDiameters", StatusType.HdrError);
                 LogMessage(MessageLogType.Error, AHResources.Resources.OutletSmallerError);
                 throw new Exception(AHResources.Resources.OutletSmallerErrorEnlargement);
             }
@@ -104,7 +105,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
                 else
                 {
-                    LogStatus("ThrottleUnknownDiameter", 500);
+                    LogStatus("ThrottleUnknownDiameter", StatusType.HdrError);
                     LogMessage(MessageLogType.Error, AHResources.Resources.InOrOutDiamNeeded);
                     throw new Exception(AHResources.Resources.InOrOutDiamNeededEnlargement);
                 }

@@ -6,6 +6,7 @@ using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Components.Utilities;
 using System.Runtime.InteropServices;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -233,7 +234,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						else
 						{
 							// We have to raise an error
-							LogStatus("ChokedFlowInletSpec", 500);
+							LogStatus("ChokedFlowInletSpec", StatusType.HdrError);
 							throw new Exception(AHResources.Resources.ChokedFlowInletPSpec);
 						}
 					}

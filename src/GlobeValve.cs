@@ -6,6 +6,7 @@ using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
 using BelneLia.Components.Utilities;
 using System.Runtime.InteropServices;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -71,14 +72,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				{
 					if(openness < 0.06 || openness > 1.0)
 					{
-						LogStatus("ValveGlobeBadOpennessRange", 500);
+						LogStatus("ValveGlobeBadOpennessRange", StatusType.HdrError);
 						LogMessage(MessageLogType.Error, AHResources.Resources.ValveOpeningLimitGlobe);
 						throw new Exception(AHResources.Resources.ValveOpeningLimitGlobe2);
 					}
 				}
 				else if(openness != 1.0)
 				{
-					LogStatus("ValvePartiallyOpenUnsupported", 500);
+					LogStatus("ValvePartiallyOpenUnsupported", StatusType.HdrError);
 					LogMessage(MessageLogType.Error, AHResources.Resources.PartiallyOpenedNotSupported);
 					throw new Exception(AHResources.Resources.PartiallyOpenedNotSupportedGlobe);
 				}

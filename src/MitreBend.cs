@@ -8,6 +8,7 @@ using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.CraneMethodLib;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using MessageLogType = BelneLia.Components.Utilities.MessageLogType;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -111,7 +112,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 if (radius <= 0)
                 {
-                    LogStatus("BendNegativeRadius", 500);
+                    LogStatus("BendNegativeRadius", StatusType.HdrError);
                     LogMessage(MessageLogType.Error, AH.Resources.NegativeRadiusWarning);                   
                     throw new Exception(AH.Resources.NegativeRadiusWarningB);
                 }

@@ -8,6 +8,7 @@ using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.CraneMethodLib;
 using AH = BelneLia.Hydraulics.AHResources;
 using MessageLogType = BelneLia.Components.Utilities.MessageLogType;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -172,7 +173,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         }
                         else
                         {
-                            LogStatus("ChokedFlowInletSpec" , 500);
+                            LogStatus("ChokedFlowInletSpec" , StatusType.HdrError);
                             throw new Exception(AH.Resources.ChokedFlowInletPSpec);
                         }
                         if (task != TaskType.Design)

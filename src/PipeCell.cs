@@ -6,6 +6,7 @@ using BelneLia.Hydraulics.PropertyUtilities;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.FluidFlow;
 using BelneLia.Hydraulics.FluidFlowInterfaceAndEnum;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -427,7 +428,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             }
                             else
                             {
-                                this.LogStatus("ChokedFlowInletSpec", 500);
+                                this.LogStatus("ChokedFlowInletSpec", StatusType.HdrError);
                                 throw new Exception(AHResources.Resources.ChokedFlowInletPSpec);
                             }
 
@@ -644,14 +645,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             if (this.length.IsUnknown)
             {
-                this.LogStatus("PipeLengthRequired", 500);
+                this.LogStatus("PipeLengthRequired", StatusType.HdrError);
                 this.LogMessage(MessageLogType.Error, AHResources.Resources.PipeLengthNeeded1);
                 throw new Exception(AHResources.Resources.PipeLengthNeeded2);
             }
 
             if (Math.Abs(this.angle) > 90)
             {
-                this.LogStatus("PipeBadInclinationAngleRange", 500);
+                this.LogStatus("PipeBadInclinationAngleRange", StatusType.HdrError);
                 this.LogMessage(MessageLogType.Error, AHResources.Resources.PipeInclineTooLarge1);
                 throw new Exception(AHResources.Resources.PipeInclineTooLarge2);
             }

@@ -7,6 +7,7 @@ using BelneLia.Hydraulics.CraneMethodLib;
 using System;
 using System.Runtime.InteropServices;
 using BelneLia.Hydraulics.AHResources;
+using BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -274,7 +275,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 isChoked = value;
                 if (isChoked)
                 {
-                    LogStatus("ChokedFlow", 200);
+                    LogStatus("ChokedFlow", StatusType.Warn);
                 }
                 else
                 {

@@ -73,9 +73,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		public virtual object Clone()
 		{
 			Port myClone = new Port();
-			((IPort)myClone).Diameter.AssignFrom(this.diameter);
-			((IPort)myClone).Stream = (IFlowStream)this.stream.Clone();
-			((IPort)myClone).Type = this.type;
+			myClone.Diameter.AssignFrom(this.diameter);
+			myClone.Stream = (IFlowStream)this.stream.Clone();
+			myClone.Type = this.type;
 			return myClone;
 		}
 

@@ -695,7 +695,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 		protected override double CalculatePressureDifference(int PortIndex1, int PortIndex2)
 		{
-			double result = -32767.0;
+			double result = RealValue.FEMPTY;
 			string message;
 			try
 			{ 

@@ -244,7 +244,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             if (throatDiam > Ports[0].Diameter.Value || throatDiam < 0)
             {
-                LogStatus("ThrottleBadThroatDiam", 500);
+                LogStatus("ThrottleBadThroatDiam", StatusType.HdrError);
                 LogMessage(MessageLogType.Error, Resources.ThrottleBadThroatDiam1);
                 throw new Exception(Resources.ThrottleBadThroatDiam2);
             }
@@ -324,7 +324,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         }
                         else
                         {
-                            LogStatus("ChokedFlowInletSpec", 500);
+                            LogStatus("ChokedFlowInletSpec", StatusType.HdrError);
                             throw new Exception(Resources.ChokedFlowInletPSpec);
                         }
 
@@ -354,7 +354,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 if (Ports[1].Diameter.IsUnknown)
                 {
                     // both inlet and outlet diameter is unknown, error
-                    LogStatus("ThrottleUnknownDiameter", 500);
+                    LogStatus("ThrottleUnknownDiameter", StatusType.HdrError);
                     LogMessage(MessageLogType.Error, Resources.InOrOutDiamNeeded);
                     throw new Exception(Resources.InOrOutDiamNeededThrottle);
                 }

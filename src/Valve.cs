@@ -397,14 +397,14 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 if (throatDiam < 0 || throatDiam > Math.Min(Ports[0].Diameter.Value, Ports[1].Diameter.Value))
                 {
-                    LogStatus("ValveBadThroatDiamRange", 500);
+                    LogStatus("ValveBadThroatDiamRange", StatusType.HdrError);
                     LogMessage(MessageLogType.Error, Resources.ValveBadThroatDiam1);
                     throw new Exception(Resources.ValveBadThroatDiam2);
                 }
 
                 if (inletAngle < 0 || inletAngle > 180)
                 {
-                    LogStatus("ValveInletAngle", 500);
+                    LogStatus("ValveInletAngle", StatusType.HdrError);
                     LogMessage(MessageLogType.Error, Resources.ValveBadInletAngle1);
                     throw new Exception(Resources.ValveBadInletAngle2);
                 }
@@ -485,7 +485,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         }
                         else
                         {
-                            LogStatus("ChokedFlowInletSpec", 500);
+                            LogStatus("ChokedFlowInletSpec", StatusType.HdrError);
                             throw new Exception(Resources.ChokedFlowInletPSpec); 
                         }
 
