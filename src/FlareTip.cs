@@ -21,7 +21,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		private double mUserK = 0.0;
 
 		// Properties of Flare: use only for sizing to blend between Ds and Dp
-		// CR28499 Add ability to specify calc method
+		// The method of the swage calculation and its compressible transition factor
 		private MethodType mSwageMethod;
 		private double mSwageTransitionFactor = 0;
 		#endregion
@@ -91,7 +91,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		}	
 
 			
-		// CR28499 Add ability to specify calc method
+		// The method of the swage calculation
 		public MethodType SwageCalculationMethod
 		{
 			get

@@ -1,6 +1,5 @@
 using System;
 using Crane = BelneLia.Hydraulics.CraneMethodLib;
-using Htfs = BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.PropertyUtilities;
 using BelneLia.Components.Utilities;
 namespace BelneLia.Hydraulics.PipeFittingServer

@@ -1,4 +1,4 @@
-using Htfs = BelneLia.Hydraulics.TeeJunctionMethodLib;
+using TeeJunctionMethodLib = BelneLia.Hydraulics.TeeJunctionMethodLib;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
@@ -23,7 +23,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		/// <summary>
 		/// Represents tee stream angle
 		/// </summary>
-		Htfs.TeeAngle Theta
+		TeeJunctionMethodLib.TeeAngle Theta
 		{
 			get;
 			set;
@@ -32,7 +32,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		/// Represent the Tee style:
 		/// Bullhead or Lateral
 		/// </summary>
-		Htfs.TeeType Style
+		TeeJunctionMethodLib.TeeType Style
 		{
 			get;
 		}
@@ -40,7 +40,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		/// <summary>
 		/// Identifies the tee method package type
 		/// </summary>
-		Htfs.MethodTypeForTee MethodType
+		TeeJunctionMethodLib.MethodTypeForTee MethodType
 		{
 			get;
 			set;
@@ -74,7 +74,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		/// <summary>
 		/// Identifies whether or not a user chooses extrapolation in Miller Chart
 		/// </summary>
-		Htfs.MillerChartExtrapolationType MillerChartExtrapolation
+		TeeJunctionMethodLib.MillerChartExtrapolationType MillerChartExtrapolation
 		{
 			get;
 			set;

@@ -1,10 +1,4 @@
-using System;
-using CraneMethodLib = BelneLia.Hydraulics.CraneMethodLib;
-using HTFSMethodLib = BelneLia.Hydraulics.HTFSMethodLib;
-using FluidFlow = BelneLia.Hydraulics.FluidFlow;
-using BelneLia.Components.Utilities;
 using BelneLia.Hydraulics.PropertyUtilities;
-using Utilities = BelneLia.Hydraulics.Utilities;
 
 namespace BelneLia.Hydraulics.PipeFittingServer
 {
