@@ -252,7 +252,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         protected double CalculateDPWithCraneMethod()
         {
             var port = Ports[StartPortNo];
-            IFlowStream stream0 = (IFlowStream)((ICloneable)port.Stream).Clone();
+            IFlowStream stream0 = (IFlowStream)port.Stream.Clone();
             double Area0 = HTFSUtility.FlowArea(port.Diameter.Value);
             double MassFlux = HTFSUtility.CalculateMassFlux(stream0.MassFlowrate.Value, Area0);
             double friction_f;
@@ -275,7 +275,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         {
             var port = Ports[StartPortNo];
 
-            IFlowStream stream0 = (IFlowStream)((ICloneable)port.Stream).Clone();
+            IFlowStream stream0 = (IFlowStream)port.Stream.Clone();
             double Area0 = HTFSUtility.FlowArea(port.Diameter.Value);
             double MassFlux = HTFSUtility.CalculateMassFlux(stream0.MassFlowrate.Value, Area0);
 
@@ -331,7 +331,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             //initial conditions
             var port = Ports[StartPortNo];
-            IFlowStream stream0 = (IFlowStream)((ICloneable)port.Stream).Clone();
+            IFlowStream stream0 = (IFlowStream)port.Stream.Clone();
 
             double Area0 = HTFSUtility.FlowArea(port.Diameter.Value);
             double MassFlux = HTFSUtility.CalculateMassFlux(stream0.MassFlowrate.Value, Area0);
@@ -343,9 +343,9 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             dpl = 0.25 * K * port.Diameter.Value / friction_f;
 
-            IFlowStream lastStream = (IFlowStream)((ICloneable)stream0).Clone();
+            IFlowStream lastStream = (IFlowStream)stream0.Clone();
 
-            IFlowStream newStream = (IFlowStream)((ICloneable)lastStream).Clone();
+            IFlowStream newStream = (IFlowStream)lastStream.Clone();
             double allReadyCalLength = 0;
             double deltaP = 0.0;
             double total_dp = 0.0;
@@ -370,7 +370,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
                 else
                 {
-                    lastStream = (IFlowStream)((ICloneable)newStream).Clone();
+                    lastStream = (IFlowStream)newStream.Clone();
                     last_dp = total_dp;
                     rho = rho2;
                 }

@@ -464,7 +464,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				//change 'to' port directly without swage, ie do swage seperately
 				IFlowStream InletStreamOriginal = portKnown.Stream;
-				IFlowStream InletStream = (IFlowStream)((ICloneable)InletStreamOriginal).Clone();
+				IFlowStream InletStream = (IFlowStream)InletStreamOriginal.Clone();
 				double InletDiameter = portKnown.Diameter.Value;
 
 				if (PortNeedsSwage(finalPortIndex))
@@ -487,7 +487,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				//dont need to do the swage as it is done above
 				if (PortNeedsSwage(initPortIndex))
 				{
-					IFlowStream tempStream = (IFlowStream)((ICloneable)portUnknown.Stream).Clone();
+					IFlowStream tempStream = (IFlowStream)portUnknown.Stream.Clone();
 					double tempDia = getBodyDiameter();
 
 					if (MethodType == MethodTypeForTee.PartialFlow && PartialBodyAreaOnFlow)
@@ -507,12 +507,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						DPa += teeResult.TeeDpa;
 						DPz += teeResult.TeeDpz;
 
-						IFlowStream PortKnown = portUnknown.Stream;
-						var swageResult = this.SwageCalculation(PortKnown, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
+						IFlowStream unknownStream = portUnknown.Stream;
+						var swageResult = this.SwageCalculation(unknownStream, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
 
 						if (swageResult.IsReducerSolved)
 						{
-							double dp2 = PortKnown.GetPhaseByID(0).Pressure.Value - tempStream.GetPhaseByID(0).Pressure.Value;
+							double dp2 = unknownStream.GetPhaseByID(0).Pressure.Value - tempStream.GetPhaseByID(0).Pressure.Value;
 							result = result + (dp2 * stepFraction);
 							DPf += swageResult.SwageDpf;
 							DPa += swageResult.SwageDpa;
@@ -611,7 +611,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				{
 					message = AHResources.Resources.AllPortsSet;
 					LogMessage(MessageLogType.LogInfo, message);
-					return ((double)0);
+					return 0;
 				}
 				//the magic bit
 				if (!isYJunction)
@@ -701,7 +701,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 			{ 
 				if (PortIndex1 == PortIndex2)
 				{
-					return ((double)0);
+					return 0;
 				}
 				int knownPort = 0;
 				int knownPort2 = 0;
@@ -777,7 +777,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 				//change 'to' port directly without swage, ie do swage seperately
 				IFlowStream InletStreamOriginal = portKnown.Stream;
-				IFlowStream InletStream = (IFlowStream)((ICloneable)InletStreamOriginal).Clone();
+				IFlowStream InletStream = (IFlowStream)InletStreamOriginal.Clone();
 				double InletDiameter = portKnown.Diameter.Value;
 
 				if (PortNeedsSwage(finalPortIndex))
@@ -800,7 +800,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				//dont need to do the swage as it is done above
 				if (PortNeedsSwage(initPortIndex))
 				{
-					IFlowStream tempStream = (IFlowStream)((ICloneable)portUnknown.Stream).Clone();
+					IFlowStream tempStream = (IFlowStream)portUnknown.Stream.Clone();
 					double tempDia = getBodyDiameter();
 					if (MethodType == MethodTypeForTee.PartialFlow && PartialBodyAreaOnFlow)
 					{
@@ -817,12 +817,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 						DPf += teeResult.TeeDpf;
 						DPa += teeResult.TeeDpa;
 						DPz += teeResult.TeeDpz;
-						IFlowStream PortKnown = portUnknown.Stream;
-						var swageResult = this.SwageCalculation(PortKnown, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
+						IFlowStream unknownStream = portUnknown.Stream;
+						var swageResult = this.SwageCalculation(unknownStream, portUnknown.Diameter.Value, tempStream, tempDia, this.SwageCalculationMethod, this.SwageTransitionFactor, stepFraction);
 
 						if (swageResult.IsReducerSolved)
 						{
-							double dp2 = PortKnown.GetPhaseByID(0).Pressure.Value - tempStream.GetPhaseByID(0).Pressure.Value;
+							double dp2 = unknownStream.GetPhaseByID(0).Pressure.Value - tempStream.GetPhaseByID(0).Pressure.Value;
 							result = result + (dp2 * stepFraction);
 							DPf += swageResult.SwageDpf;
 							DPa += swageResult.SwageDpa;

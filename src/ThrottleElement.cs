@@ -59,8 +59,8 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             {
                 K = getKFactor(stream, MassFlux);
 
-                double minPortDiam = diameterRatio / Math.Sqrt(1.0 + Math.Sqrt(K));  //Idelchik: Eq.4:10
-                double mcp = MassFlux / (minPortDiam * minPortDiam);
+                double venaContractaRatio = diameterRatio / Math.Sqrt(1.0 + Math.Sqrt(K));  //Idelchik: Eq.4:10
+                double mcp = MassFlux / (venaContractaRatio * venaContractaRatio);
                 double density = getDensity(stream);    
 
                 DP = 0.5 * K * MassFlux * MassFlux / density;
@@ -69,7 +69,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 {
                     if (stream.NumberOfPhases != 1 || stream.GetPhaseByID(1).PhaseType == PhaseType.Vapour)
                     {
-                        isUpstreamCMExist = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, physicalPropertyPackage, minPortDiam, ref vch, ref mcn);     // p90, Idelchik
+                        isUpstreamCMExist = HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(stream, physicalPropertyPackage, venaContractaRatio, ref vch, ref mcn);     // p90, Idelchik
 
                         if (mcn == RealValue.FEMPTY)
                         {
@@ -91,12 +91,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             {
                                 if (stream.GetPhaseByID(1).PhaseType == PhaseType.Vapour)
                                 {
-                                    vcp = SinglePhaseFlow.ThroatToUpstreamPressureRatioForContraction(stream, minPortDiam, MassFlux, vch);
+                                    vcp = SinglePhaseFlow.ThroatToUpstreamPressureRatioForContraction(stream, venaContractaRatio, MassFlux, vch);
                                 }
                             }
                             else
                             {
-                                vcp = TwoPhaseFlow.ThroatToUpstreamPressureRatioForContraction(stream, minPortDiam, MassFlux, vch);
+                                vcp = TwoPhaseFlow.ThroatToUpstreamPressureRatioForContraction(stream, venaContractaRatio, MassFlux, vch);
                             }
 
                             if (vcp <= 0)
@@ -132,7 +132,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                     }
                                     else
                                     {
-                                        pc = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(streamAtThroat, physicalPropertyPackage, mcp, minPortDiam);
+                                        pc = TwoPhaseFlow.DownstreamPressureForCompressibleEnlargement(streamAtThroat, physicalPropertyPackage, mcp, venaContractaRatio);
                                     }
                                     DP = stream.GetPhaseByID(0).Pressure.Value - pcp +(pcp-pc);    
                                 }
