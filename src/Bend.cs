@@ -308,7 +308,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 double friction_g = 0.5 * K * phi_v * phi_v / stream0.GetPhaseByType(PhaseType.VaporOrGas).Density.Value;
 
                 // friction_ 2
-                double C = TwoPhaseFlow.CoefficeCFor90DegreeBend(stream0.CombinedLiquidPhase.Density.Value, stream0.GetPhaseByType(PhaseType.VaporOrGas).Density.Value, radius / port.Diameter.Value);
+                double C = TwoPhaseFlow.CoefficientCFor90DegreeBend(stream0.CombinedLiquidPhase.Density.Value, stream0.GetPhaseByType(PhaseType.VaporOrGas).Density.Value, radius / port.Diameter.Value);
 
                 DPf = (friction_l + C * Math.Sqrt(friction_l * friction_g) + friction_g) * StepwiseFactor * FlowDirectionFactor;
             }
@@ -346,7 +346,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             IFlowStream lastStream = (IFlowStream)stream0.Clone();
 
             IFlowStream newStream = (IFlowStream)lastStream.Clone();
-            double allReadyCalLength = 0;
+            double calculatedLength = 0;
             double deltaP = 0.0;
             double total_dp = 0.0;
             double last_dp = 0.0;
@@ -358,12 +358,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             var int_iteration = 0;
             int sig_dp = 1;
 
-            while (allReadyCalLength < dpl && !IsChoked)
+            while (calculatedLength < dpl && !IsChoked)
             {
                 double dpz = 0.0;
                 int_iteration++;
 
-                if (allReadyCalLength < 1e-6)
+                if (calculatedLength < 1e-6)
                 {
                     last_dp = HTFSUtility.CalculateFrictionalPressureGradientInBend(lastStream, port.Diameter.Value, MassFlux, friction_f, K, radius) * FlowDirectionFactor;
                     rho = HTFSUtility.CalculateEquivalentDensity(lastStream, MassFlux, angle);
@@ -423,7 +423,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                     if (newL > 0) deltaP = newL;
                 }
 
-                allReadyCalLength += deltaP;
+                calculatedLength += deltaP;
 
                 if (checkChoking)
                 {
@@ -439,11 +439,11 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
             if (!IsChoked)
             {
-                if ((allReadyCalLength - dpl) > requiredAccuracy * dpl)
+                if ((calculatedLength - dpl) > requiredAccuracy * dpl)
                 {
-                    deltaH *= (dpl - (allReadyCalLength - deltaP)) / deltaP;
+                    deltaH *= (dpl - (calculatedLength - deltaP)) / deltaP;
                     newP = lastStream.GetPhaseByID(0).Pressure.Value + StepwiseFactor * deltaH;
-                    var newH = lastStream.GetPhaseByID(0).Enthalpy.Value + (newStream.GetPhaseByID(0).Enthalpy.Value - lastStream.GetPhaseByID(0).Enthalpy.Value) * (dpl - (allReadyCalLength - deltaP)) / deltaP;
+                    var newH = lastStream.GetPhaseByID(0).Enthalpy.Value + (newStream.GetPhaseByID(0).Enthalpy.Value - lastStream.GetPhaseByID(0).Enthalpy.Value) * (dpl - (calculatedLength - deltaP)) / deltaP;
                     physicalPropertyPackage.ReflashStreamWithSameComposition(newStream, FlashType.PH, newP, newH);
                 }
 

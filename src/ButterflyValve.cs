@@ -117,7 +117,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		/// </returns>
         protected override bool CheckGeometry()
         {
-            bool bSuccessed = true;
+            bool succeeded = true;
             if ((calculationMode == CalculationMode.SizingFactorMode) ||
                 (calculationMode == CalculationMode.SizingMode))
             {
@@ -170,10 +170,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
             }
 
-            if (bSuccessed)
-                bSuccessed = base.CheckGeometry();
+            if (succeeded)
+                succeeded = base.CheckGeometry();
 
-            return bSuccessed;
+            return succeeded;
         }
 
         /// <summary>
@@ -237,12 +237,12 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 		/// </returns>
         protected override double calculateKFactorWithCraneMethod()
         {
-            double throaDiam = this.Ports[0].Diameter.Value;
-            double f = Crane.FrictionFactorInTurbulenceZone(throaDiam);
-            if (throaDiam < 0.2191)
+            double valveDiam = this.Ports[0].Diameter.Value;
+            double f = Crane.FrictionFactorInTurbulenceZone(valveDiam);
+            if (valveDiam < 0.2191)
                 K = 45 * f;
             else
-                if (throaDiam < 0.3556)
+                if (valveDiam < 0.3556)
                     K = 35 * f;
                 else
                     K = 25 * f;

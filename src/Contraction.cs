@@ -157,7 +157,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
                 else
                 {
-                    double coeff1 = TwoPhaseFlow.CoefficeCByFittingsName("SuddenContraction", liquidPhase.Density.Value, vaporPhase.Density.Value, liquidPhase.Viscosity.Value, vaporPhase.Viscosity.Value, vaporPhase.MassFraction.Value, massFlux);
+                    double coeff1 = TwoPhaseFlow.CoefficientCByFittingName("SuddenContraction", liquidPhase.Density.Value, vaporPhase.Density.Value, liquidPhase.Viscosity.Value, vaporPhase.Viscosity.Value, vaporPhase.MassFraction.Value, massFlux);
                     double parameter = TwoPhaseFlow.XLMParameter(this.Ports[0].Diameter.Value, massFlux, 0, vaporPhase.MassFraction.Value, liquidPhase.Density.Value, vaporPhase.Density.Value, liquidPhase.Viscosity.Value, vaporPhase.Viscosity.Value);
                     multiple = HTFSUtility.Square(liquidPhase.MassFraction.Value) * TwoPhaseFlow.MultiplierOfMartinelli(coeff1, parameter);
                 }

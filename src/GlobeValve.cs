@@ -143,7 +143,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 
 		protected override double getConstantC(double DensityL, double DensityG, double VisL, double VisG, double Quality, double MassFlux)
 		{
-			return TwoPhaseFlow.CoefficeCByFittingsName("GlobeValve", DensityL,DensityG, VisL, VisG, Quality, MassFlux);
+			return TwoPhaseFlow.CoefficientCByFittingName("GlobeValve", DensityL,DensityG, VisL, VisG, Quality, MassFlux);
 		}
 
 		public override ICorrelationManager CreateCorrelation(MethodType lMethod, IFlowStream stream)

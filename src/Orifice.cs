@@ -405,7 +405,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 }
                 else
                 {
-                    double ctp = TwoPhaseFlow.CoefficeCByFittingsName("ThinPlate", liquidPhase.Density.Value, vaporPhase.Density.Value, liquidPhase.Viscosity.Value, vaporPhase.Viscosity.Value, vaporPhase.MassFraction.Value, MassFlux);
+                    double ctp = TwoPhaseFlow.CoefficientCByFittingName("ThinPlate", liquidPhase.Density.Value, vaporPhase.Density.Value, liquidPhase.Viscosity.Value, vaporPhase.Viscosity.Value, vaporPhase.MassFraction.Value, MassFlux);
                     double xlm = TwoPhaseFlow.XLMParameter(Ports[0].Diameter.Value , MassFlux, 0,  vaporPhase.MassFraction.Value, liquidPhase.Density.Value, vaporPhase.Density.Value, liquidPhase.Viscosity.Value, vaporPhase.Viscosity.Value);
                     fm = TwoPhaseFlow.MultiplierOfMartinelli(ctp, xlm) * HTFSUtility.Square(liquidPhase.MassFraction.Value);                    
                 }

@@ -226,28 +226,28 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				double outDensity = oldDensity;
 				double kPressure = kStream.GetPhaseByID(0).Pressure.Value;
 				double kMassFlux = HTFSUtility.CalculateMassFlux(kStream.MassFlowrate.Value, kArea);
-				double unknowMassFlux = HTFSUtility.CalculateMassFlux(uStream.MassFlowrate.Value, uArea);
+				double unknownMassFlux = HTFSUtility.CalculateMassFlux(uStream.MassFlowrate.Value, uArea);
 				double kEnthalpy = uStream.GetPhaseByID(0).Enthalpy.Value;
 
-				double uPessureDrop = 0.5 * kMassFlux * kMassFlux / oldDensity;
-				double kPessureDrop = 0.5 * unknowMassFlux * unknowMassFlux / outDensity;
+				double uPressureDrop = 0.5 * kMassFlux * kMassFlux / oldDensity;
+				double kPressureDrop = 0.5 * unknownMassFlux * unknownMassFlux / outDensity;
 				double uPressure = 0;
 
 				double momentum, uEnthalpy, newDensity;
 
-				momentum = SinglePhaseFlow.MomentumEnergy(unknowMassFlux, outDensity);
+				momentum = SinglePhaseFlow.MomentumEnergy(unknownMassFlux, outDensity);
 
 				while (densityChange > requiredAccuracy * oldDensity)
 				{
-					uPressure = kPressure + uPessureDrop - kPessureDrop;
+					uPressure = kPressure + uPressureDrop - kPressureDrop;
 					uEnthalpy = kEnthalpy - momentum; 
 
 					physicalPropertyPackage.ReflashStreamWithSameComposition(uStream, FlashType.TemperatureAndPressure, uPressure, uEnthalpy);
 					newDensity = Crane.CalculateHomogeneousEquivalentDensity(uStream);
-					kPessureDrop = 0.5 * unknowMassFlux * unknowMassFlux / newDensity;
+					kPressureDrop = 0.5 * unknownMassFlux * unknownMassFlux / newDensity;
 					densityChange = Math.Abs(newDensity - outDensity);
 					outDensity = newDensity;
-					momentum = SinglePhaseFlow.MomentumEnergy(unknowMassFlux, newDensity); //calculate with new Outdensity
+					momentum = SinglePhaseFlow.MomentumEnergy(unknownMassFlux, newDensity); //calculate with new Outdensity
 				}
 
 

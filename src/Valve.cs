@@ -355,7 +355,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
        protected virtual double getConstantC(double DensityL, double DensityG
         , double VisL, double VisG, double Quality, double MassFlux)
        {
-            return TwoPhaseFlow.CoefficeCByFittingsName("SuddenContraction", DensityL, DensityG, VisL, VisG
+            return TwoPhaseFlow.CoefficientCByFittingName("SuddenContraction", DensityL, DensityG, VisL, VisG
                                                         , Quality, MassFlux);
        }
 

@@ -112,7 +112,7 @@ namespace BelneLia.Hydraulics.HTFSMethodLib
         /// B: GateValve 1.5, GlobeValve 2.3, ThinPlate 0.5; a sudden contraction takes Chisholm's
         /// C = (1 + (C2 - 1)((rho_l - rho_g)/rho_l)^0.5)(Gamma + 1/Gamma) with C2 = 0.5; any other fitting B = 1 (homogeneous).
         /// </summary>
-        public static double CoefficeCByFittingsName(string fittingName, double liquidDensity, double gasDensity,
+        public static double CoefficientCByFittingName(string fittingName, double liquidDensity, double gasDensity,
             double liquidViscosity, double gasViscosity, double quality, double massFlux)
         {
             double gamma = Math.Sqrt(liquidDensity / gasDensity);
@@ -128,7 +128,7 @@ namespace BelneLia.Hydraulics.HTFSMethodLib
         }
 
         /// <summary>Chisholm's C of a 90 degree bend, B = 1 + 2.2 / (K90 (2 + R/D)), K90 = 0.21 / (R/D)^0.5 (Idelchik).</summary>
-        public static double CoefficeCFor90DegreeBend(double liquidDensity, double gasDensity, double radiusToDiameterRatio)
+        public static double CoefficientCFor90DegreeBend(double liquidDensity, double gasDensity, double radiusToDiameterRatio)
         {
             double rd = Math.Max(radiusToDiameterRatio, 0.5);
             double k90 = 0.21 / Math.Sqrt(rd);
