@@ -1821,17 +1821,17 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                 double P = 0;
                 double P0, P2, P4;
                 double P5;
-                double LL = stream.GetPhaseByID(0).Pressure.Value;
-                double HH = stream.GetPhaseByID(0).Enthalpy.Value;
+                double downstreamPressure = stream.GetPhaseByID(0).Pressure.Value;
+                double downstreamEnthalpy = stream.GetPhaseByID(0).Enthalpy.Value;
                 bool isFinished = false;
                 double v;
                 double x, y, workTol;
                 double increment_scale = 1.25;
                 int status, pid;
-                double tol = requiredAccuracy * LL;
+                double tol = requiredAccuracy * downstreamPressure;
                 int loopcounter = 0;
 
-                P0 = LL;
+                P0 = downstreamPressure;
                 P2 = P0;
                 P5 = 1.99 * P0;
                 P4 = 2 * P5;
@@ -1883,17 +1883,17 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             {
                                 string s = Resources.CalcCloseButNotConverged;
                                 LogMessage(MessageLogType.mltInformation, s);
-                                theDP = 0.5 * (P4 + P2) - LL;
+                                theDP = 0.5 * (P4 + P2) - downstreamPressure;
                                 isFinished = true;
                             }
                             break;
                         case 4: //Unknown Failure
                             throw new Exception(Resources.UnknownRoot);
                         default:    // need function evaluation
-                            double Hout = HH + DH;
+                            double Hout = downstreamEnthalpy + DH;
                             if ((P > P4))
                             {
-                                theDP = P - LL - 10;
+                                theDP = P - downstreamPressure - 10;
                             }
                             else
                             {
@@ -1956,7 +1956,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             }
                             else
                             {
-                                v = P - LL - theDP;
+                                v = P - downstreamPressure - theDP;
                                 if (v > 0)     //set lower limit of input.
                                 {
                                     if (P < P4)  //calculated pressure < higher limit
@@ -1966,7 +1966,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                                 {
                                     if ((P - theDP) < 0)    //trial DP too large
                                     {
-                                        P4 = Math.Max((LL + theDP) * 1.1, P4);
+                                        P4 = Math.Max((downstreamPressure + theDP) * 1.1, P4);
                                         P5 = Math.Min(P + theDP, P4);
                                     }
                                     if (v != RealValue.FEMPTY && P > P2)  //lower limit
@@ -1980,7 +1980,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                         // Did not converge
                         string s = Resources.CalcNotFullyConverged;
                         LogMessage(MessageLogType.mltInformation, s);
-                        theDP = 0.5 * (P5 + P0) - LL;
+                        theDP = 0.5 * (P5 + P0) - downstreamPressure;
                         break;
                     }
                 }    //  END WHILE found=false
