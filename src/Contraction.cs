@@ -51,7 +51,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         /// </summary>
         protected override bool CheckGeometry()
         {
-            bool flag = true;
+            bool ok = true;
             if (this.Ports[1].Diameter.Value > this.Ports[0].Diameter.Value)
             {
                 LogStatus("ContractionBadDiameters", StatusType.HdrError);
@@ -75,13 +75,13 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             }
             else
             {
-                flag = false;
+                ok = false;
             }
-            if (flag)
+            if (ok)
             {
-                flag = base.CheckGeometry();
+                ok = base.CheckGeometry();
             }
-            return flag;
+            return ok;
         }
         #endregion
 

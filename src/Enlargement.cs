@@ -49,7 +49,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
         #region Interface Methods
         protected override bool CheckGeometry()
         {
-            bool flag = true;
+            bool ok = true;
             if (this.Ports[0].Diameter.Value > this.Ports[1].Diameter.Value)
             {
                 LogStatus("EnlargementBadDiameters", StatusType.HdrError);
@@ -73,13 +73,13 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             }
             else
             {
-                flag = false;
+                ok = false;
             }
-            if (flag)
+            if (ok)
             {
-                flag = base.CheckGeometry();
+                ok = base.CheckGeometry();
             }
-            return flag;
+            return ok;
         }
         #endregion
 
