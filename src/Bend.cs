@@ -173,6 +173,8 @@ namespace BelneLia.Hydraulics.PipeFittingServer
                             dp = stream1.GetPhaseByID(0).Pressure.Value - stream0.GetPhaseByID(0).Pressure.Value;
                             DH = stream1.GetPhaseByID(0).Enthalpy.Value - stream0.GetPhaseByID(0).Enthalpy.Value;
                         }
+                        else
+                            return RealValue.FEMPTY;
                     }
                 }
 

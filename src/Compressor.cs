@@ -111,7 +111,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
             if (efficiency > 100.0)
             {
                 LogStatus("CompressorTooLargeEff", StatusType.HdrError);
-                LogMessage(MessageLogType.CriticalError, AHResources.Resources.EffGreaterThan100ErrPump);
+                LogMessage(MessageLogType.CriticalError, AHResources.Resources.EffGreaterThan100Err);
                 throw (new System.Exception(AHResources.Resources.EffGreaterThan100ErrComp));
             }
 

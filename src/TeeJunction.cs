@@ -227,7 +227,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				double kPressure = kStream.GetPhaseByID(0).Pressure.Value;
 				double kMassFlux = HTFSUtility.CalculateMassFlux(kStream.MassFlowrate.Value, kArea);
 				double unknownMassFlux = HTFSUtility.CalculateMassFlux(uStream.MassFlowrate.Value, uArea);
-				double kEnthalpy = uStream.GetPhaseByID(0).Enthalpy.Value;
+				double kEnthalpy = kStream.GetPhaseByID(0).Enthalpy.Value;
 
 				double uPressureDrop = 0.5 * kMassFlux * kMassFlux / oldDensity;
 				double kPressureDrop = 0.5 * unknownMassFlux * unknownMassFlux / outDensity;
@@ -242,7 +242,7 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 					uPressure = kPressure + uPressureDrop - kPressureDrop;
 					uEnthalpy = kEnthalpy - momentum; 
 
-					physicalPropertyPackage.ReflashStreamWithSameComposition(uStream, FlashType.TemperatureAndPressure, uPressure, uEnthalpy);
+					physicalPropertyPackage.ReflashStreamWithSameComposition(uStream, FlashType.PressureEnthalpy, uPressure, uEnthalpy);
 					newDensity = Crane.CalculateHomogeneousEquivalentDensity(uStream);
 					kPressureDrop = 0.5 * unknownMassFlux * unknownMassFlux / newDensity;
 					densityChange = Math.Abs(newDensity - outDensity);
@@ -1118,6 +1118,10 @@ namespace BelneLia.Hydraulics.PipeFittingServer
 				}
 			}
 
+			if (maxAbsMassFlow == 0)
+			{
+				return getBodyDiameter();
+			}
 			return Math.Sqrt(Math.Abs(Ports[portIndex].Stream.MassFlowrate.Value) / maxAbsMassFlow) * getBodyDiameter();
 		}
 

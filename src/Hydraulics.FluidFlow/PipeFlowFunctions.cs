@@ -1,4 +1,5 @@
 using System;
+using BelneLia.Hydraulics.AHResources;
 using BelneLia.Hydraulics.HTFSMethodLib;
 using BelneLia.Hydraulics.PropertyUtilities;
 
@@ -31,7 +32,7 @@ namespace BelneLia.Hydraulics.FluidFlow
         /// <summary>
         /// Sets the upstream state at which the mass flow through the restriction of minimumDiameter, in a pipe of the
         /// diameter, is the critical flow: the upstream pressure is raised or lowered until the critical mass flux times
-        /// the throat area is the mass flow, at the downstream stagnation enthalpy.
+        /// the throat area is the mass flow, at the downstream stagnation enthalpy. Throws when no such state is found.
         /// </summary>
         public static void getChokingUpstreamCondition(IPhysicalPropertyPackage ppp, IFlowStream downstream, IFlowStream upstream,
             double diameter, double minimumDiameter, int methodType, double accuracy)
@@ -47,7 +48,7 @@ namespace BelneLia.Hydraulics.FluidFlow
                 h = h0 - HTFSUtility.MomentumEnergy(upstream, pipeFlux);
                 double ratio = 0, critical = 0;
                 if (!HTFSUtility.CalculateCriticalPressureRatioAndMassFlux(upstream, ppp, minimumDiameter / diameter, ref ratio, ref critical))
-                    return;
+                    break;
                 double next = p * massFlow / (critical * throatArea);
                 if (Math.Abs(next - p) < accuracy * p)
                 {
@@ -56,6 +57,7 @@ namespace BelneLia.Hydraulics.FluidFlow
                 }
                 p = next;
             }
+            throw new Exception(string.Format(Resources.MethodFailed, "PipeFlowFunctions.getChokingUpstreamCondition"));
         }
     }
 }

@@ -36,6 +36,14 @@ namespace PipeFittingServer.Tests
 
             Assert.Equal(0, Drop(new CircularBend(D, 90, 1.5 * D, inlet, Empty(inlet)), MethodType.StaticPressureMethod));
             Assert.Equal(0, Drop(new CircularBend(D, 90, 1.5 * D, inlet, Empty(inlet)), MethodType.TotalPressureMethod), 9);
+
+            // a loss greater than the inlet pressure: the solve fails, the drop is empty and the outlet is left unknown
+            var low = Water(100, 1e5);
+            var unsolved = Empty(low);
+            var failing = new CircularBend(0.05, 90, 0.075, low, unsolved) { PhysicalPropertyPackage = Package, MethodPackage = MethodType.HTFSMethod };
+            double result;
+            Assert.Equal(CalculatedResult.Failed, failing.Calculate(out result));
+            Assert.True(unsolved.GetPhaseByID(0).Pressure.IsUnknown);
         }
 
         [Fact]

@@ -90,6 +90,10 @@ namespace PipeFittingServer.Tests
             var knownInlet = Gas(8, 10e5);
             var ex = Assert.Throws<Exception>(() => Make(knownInlet, Empty(knownInlet)).CalculatePressureDrop());
             Assert.Equal(BelneLia.Hydraulics.AHResources.Resources.ChokedFlowInletPSpec, Root(ex));
+
+            // a liquid has no critical flow: the upstream estimate fails rather than keep its trial pressure
+            var water = Water(10, 2e5);
+            Assert.Throws<Exception>(() => BelneLia.Hydraulics.FluidFlow.PipeFlowFunctions.getChokingUpstreamCondition(Package, water, Empty(water), D, d, 0, 1e-4));
         }
     }
 }

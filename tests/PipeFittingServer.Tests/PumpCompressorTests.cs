@@ -108,7 +108,7 @@ namespace PipeFittingServer.Tests
                 (log => new Pump(0.1, Water(10, 2e5), Empty(Water(1, 1e5))) { Efficiency = 101, LogMessages = log }, Resources.EffGreaterThan100ErrPump, Resources.EffGreaterThan100Err),
                 (log => new Pump(0.1, Water(10, 2e5), Empty(Water(1, 1e5))) { PRatio = -1, MethodPackage = MethodType.PressureRatioMethod, LogMessages = log }, Resources.NegativePRatioErrPump, Resources.NegativePRatioErr),
                 (log => new Compressor(0.1, Gas(1, 2e5), Empty(Gas(1, 1e5))) { Efficiency = -5, LogMessages = log }, Resources.NegativeEffErrComp, Resources.NegativeEffErr),
-                (log => new Compressor(0.1, Gas(1, 2e5), Empty(Gas(1, 1e5))) { Efficiency = 120, LogMessages = log }, Resources.EffGreaterThan100ErrComp, Resources.EffGreaterThan100ErrPump),
+                (log => new Compressor(0.1, Gas(1, 2e5), Empty(Gas(1, 1e5))) { Efficiency = 120, LogMessages = log }, Resources.EffGreaterThan100ErrComp, Resources.EffGreaterThan100Err),
                 (log => new Compressor(0.1, Gas(1, 2e5), Empty(Gas(1, 1e5))) { PRatio = -2, LogMessages = log }, Resources.NegativePRatioErrComp, Resources.NegativePRatioErr),
             };
             foreach (var (make, thrown, logged) in cases)

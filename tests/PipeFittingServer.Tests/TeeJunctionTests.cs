@@ -162,6 +162,14 @@ namespace PipeFittingServer.Tests
             var known = Make(MethodTypeForTee.PartialFlow, new[] { Water(6, 5e5), Water(10, 4.99e5), Water(4, solved) }, CombiningTypes);
             known.PartialBodyAreaOnFlow = true;
             Assert.Equal(solved - 4.99e5, known.GetPressureDifference(1, 2), 3);
+
+            // no flow at any port: the whole body, no swage, and no pressure difference
+            var still = Empty(Water(1, 1e5)); still.MassFlowrate.Value = 0;
+            var idle = Make(MethodTypeForTee.PartialFlow, new[] { Water(0, 5e5), still, Water(0, 5e5) }, CombiningTypes);
+            idle.PartialBodyAreaOnFlow = true;
+            Assert.Equal(D, idle.getPartialBodyDiameter(2));
+            Assert.Equal(0, idle.GetPressureDifference(0, 1));
+            Assert.Equal(5e5, P(still));
         }
 
         [Fact]
